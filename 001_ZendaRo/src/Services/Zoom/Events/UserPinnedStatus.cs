@@ -1,0 +1,16 @@
+namespace ZendaRo.Services.Zoom.Events
+{
+    /// <summary>
+    /// Pin state of a Zoom user's video.
+    /// </summary>
+    public class UserPinnedStatus : UserZoomEvent
+    {
+        public UserPinnedStatus(uint userId, UserPinedState state)
+        {
+            ZoomUserId = userId;
+            State = state;
+        }
+
+        public UserPinedState State { get; }
+    }
+}

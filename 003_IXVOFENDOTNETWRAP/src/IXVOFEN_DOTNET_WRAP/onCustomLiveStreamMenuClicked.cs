@@ -1,0 +1,7 @@
+namespace IXVOFEN_DOTNET_WRAP
+{
+    /// <summary>
+    /// Parameterless callback; subscribers get no event data, only the click notification.
+    /// </summary>
+    public delegate void onCustomLiveStreamMenuClicked();
+}
