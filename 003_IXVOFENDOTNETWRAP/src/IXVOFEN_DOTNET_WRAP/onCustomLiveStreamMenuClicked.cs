@@ -1,4 +1,4 @@
-namespace IXVOFEN_DOTNET_WRAP
+namespace ZOOM_SDK_DOTNET_WRAP
 {
     /// <summary>
     /// Parameterless callback; subscribers get no event data, only the click notification.

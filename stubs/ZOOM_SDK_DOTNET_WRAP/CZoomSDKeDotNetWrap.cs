@@ -1,0 +1,59 @@
+// Stand-in for the Zoom meeting SDK's .NET wrapper: the one shared SDK object. It keeps the state
+// that callers read back and raises callbacks the way the SDK does, on the caller's
+// synchronization context when there is one (the UI thread's message loop), else at once.
+// Each call that changes state writes one line to standard error. See README.
+using System;
+using System.Threading;
+
+namespace ZOOM_SDK_DOTNET_WRAP
+{
+    public class CZoomSDKeDotNetWrap
+    {
+        private static CZoomSDKeDotNetWrap instance;
+        public static CZoomSDKeDotNetWrap Instance => instance ?? (instance = new CZoomSDKeDotNetWrap());
+
+        private readonly AuthServiceDotNetWrap auth;
+        private readonly MeetingServiceDotNetWrap meeting;
+        private readonly SettingServiceDotNetWrap setting = new SettingServiceDotNetWrap();
+
+        internal bool Initialized { get; private set; }
+
+        private CZoomSDKeDotNetWrap()
+        {
+            auth = new AuthServiceDotNetWrap(this);
+            meeting = new MeetingServiceDotNetWrap(this);
+        }
+
+        public SDKError Initialize(InitParam initParam)
+        {
+            Initialized = true;
+            Log($"Initialize web_domain={initParam.web_domain}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public SDKError CleanUp()
+        {
+            Log("CleanUp");
+            instance = null;
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public IAuthServiceDotNetWrap GetAuthServiceWrap() => auth;
+        public IMeetingServiceDotNetWrap GetMeetingServiceWrap() => meeting;
+        public ISettingServiceDotNetWrap GetSettingServiceWrap() => setting;
+
+        internal bool Authenticated => auth.Authenticated;
+
+        internal static void Log(string message) => Console.Error.WriteLine("[zoom-sdk] " + message);
+
+        /// <summary>Raises a callback on the caller's message loop when it has one, else at once.</summary>
+        internal static void Raise(Action callback)
+        {
+            var context = SynchronizationContext.Current;
+            if (context == null)
+                callback();
+            else
+                context.Post(_ => callback(), null);
+        }
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for the Zoom meeting SDK's .NET wrapper: the meeting service and its controllers. Join
+// with a meeting number gives CONNECTING then INMEETING; Leave gives DISCONNECTING then ENDED.
+// See README.
+namespace ZOOM_SDK_DOTNET_WRAP
+{
+    public interface IMeetingServiceDotNetWrap
+    {
+        SDKError Join(JoinParam joinParam);
+        SDKError Leave(LeaveMeetingCmd leaveCmd);
+        MeetingStatus GetMeetingStatus();
+        IMeetingUIControllerDotNetWrap GetUIController();
+        IMeetingShareControllerDotNetWrap GetMeetingShareController();
+        void Add_CB_onMeetingStatusChanged(onMeetingStatusChanged cb);
+    }
+
+    public interface IMeetingUIControllerDotNetWrap
+    {
+        SDKError SwitchToVideoWall();
+    }
+
+    public interface IMeetingShareControllerDotNetWrap
+    {
+        SDKError ShowSharingAppSelectWnd();
+    }
+
+    internal class MeetingServiceDotNetWrap : IMeetingServiceDotNetWrap, IMeetingUIControllerDotNetWrap, IMeetingShareControllerDotNetWrap
+    {
+        private readonly CZoomSDKeDotNetWrap sdk;
+        private onMeetingStatusChanged meetingStatusChanged;
+        private MeetingStatus status = MeetingStatus.MEETING_STATUS_IDLE;
+
+        internal ulong MeetingNumber { get; private set; }
+
+        internal MeetingServiceDotNetWrap(CZoomSDKeDotNetWrap sdk) => this.sdk = sdk;
+
+        public void Add_CB_onMeetingStatusChanged(onMeetingStatusChanged cb) => meetingStatusChanged += cb;
+
+        public MeetingStatus GetMeetingStatus() => status;
+
+        public IMeetingUIControllerDotNetWrap GetUIController() => this;
+        public IMeetingShareControllerDotNetWrap GetMeetingShareController() => this;
+
+        private bool InMeeting => status == MeetingStatus.MEETING_STATUS_CONNECTING || status == MeetingStatus.MEETING_STATUS_INMEETING;
+
+        public SDKError Join(JoinParam joinParam) => Enter("Join", joinParam.withoutloginJoin.meetingNumber);
+
+        private SDKError Enter(string call, ulong meetingNumber)
+        {
+            if (!sdk.Authenticated)
+                return SDKError.SDKERR_UNAUTHENTICATION;
+            if (meetingNumber == 0 || InMeeting)
+                return SDKError.SDKERR_WRONG_USEAGE;
+            MeetingNumber = meetingNumber;
+            CZoomSDKeDotNetWrap.Log($"{call} meeting {meetingNumber}");
+            SetStatus(MeetingStatus.MEETING_STATUS_CONNECTING);
+            SetStatus(MeetingStatus.MEETING_STATUS_INMEETING);
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public SDKError Leave(LeaveMeetingCmd leaveCmd)
+        {
+            if (!InMeeting)
+                return SDKError.SDKERR_WRONG_USEAGE;
+            CZoomSDKeDotNetWrap.Log($"Leave {leaveCmd} meeting {MeetingNumber}");
+            SetStatus(MeetingStatus.MEETING_STATUS_DISCONNECTING);
+            SetStatus(MeetingStatus.MEETING_STATUS_ENDED);
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        private void SetStatus(MeetingStatus newStatus)
+        {
+            status = newStatus;
+            CZoomSDKeDotNetWrap.Log($"meeting status {newStatus}");
+            CZoomSDKeDotNetWrap.Raise(() => meetingStatusChanged?.Invoke(newStatus, 0));
+        }
+
+        public SDKError SwitchToVideoWall()
+        {
+            CZoomSDKeDotNetWrap.Log("SwitchToVideoWall");
+            return InMeeting ? SDKError.SDKERR_SUCCESS : SDKError.SDKERR_WRONG_USEAGE;
+        }
+
+        public SDKError ShowSharingAppSelectWnd()
+        {
+            CZoomSDKeDotNetWrap.Log("ShowSharingAppSelectWnd");
+            return InMeeting ? SDKError.SDKERR_SUCCESS : SDKError.SDKERR_WRONG_USEAGE;
+        }
+    }
+}

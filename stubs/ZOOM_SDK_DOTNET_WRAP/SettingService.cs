@@ -1,0 +1,99 @@
+// Stand-in for the Zoom meeting SDK's .NET wrapper: the setting service and the devices it lists.
+// A machine's devices are not read: two cameras stand for them. It keeps the selected devices and
+// the options that callers set. See README.
+using System.Linq;
+
+namespace ZOOM_SDK_DOTNET_WRAP
+{
+    public interface ISettingServiceDotNetWrap
+    {
+        IAudioSettingContextDotNetWrap GetAudioSettings();
+        IGeneralSettingContextDotNetWrap GetGeneralSettings();
+        IVideoSettingContextDotNetWrap GetVideoSettings();
+    }
+
+    public interface IAudioSettingContextDotNetWrap
+    {
+        SDKError EnableAutoJoinAudio(bool bEnable);
+    }
+
+    public interface IGeneralSettingContextDotNetWrap
+    {
+        SDKError EnableAutoFullScreenVideoWhenJoinMeeting(bool bEnable);
+    }
+
+    public interface IVideoSettingContextDotNetWrap
+    {
+        ICameraInfoDotNetWrap[] GetCameraList();
+        SDKError SelectCamera(string deviceId);
+    }
+
+    public interface ICameraInfoDotNetWrap
+    {
+        string GetDeviceId();
+        string GetDeviceName();
+        bool IsSelectedDevice();
+    }
+
+    internal class DeviceInfo : ICameraInfoDotNetWrap
+    {
+        private readonly string id;
+        private readonly string name;
+        internal bool Selected;
+
+        internal DeviceInfo(string id, string name, bool selected)
+        {
+            this.id = id;
+            this.name = name;
+            Selected = selected;
+        }
+
+        public string GetDeviceId() => id;
+        public string GetDeviceName() => name;
+        public bool IsSelectedDevice() => Selected;
+    }
+
+    internal class SettingServiceDotNetWrap : ISettingServiceDotNetWrap, IAudioSettingContextDotNetWrap, IGeneralSettingContextDotNetWrap, IVideoSettingContextDotNetWrap
+    {
+        private readonly DeviceInfo[] cameras =
+        {
+            new DeviceInfo("camera-1", "Stand-in Camera 1", true),
+            new DeviceInfo("camera-2", "Stand-in Camera 2", false),
+        };
+
+        internal bool AutoJoinAudio { get; private set; }
+        internal bool AutoFullScreenVideo { get; private set; }
+
+        public IAudioSettingContextDotNetWrap GetAudioSettings() => this;
+        public IGeneralSettingContextDotNetWrap GetGeneralSettings() => this;
+        public IVideoSettingContextDotNetWrap GetVideoSettings() => this;
+
+        public SDKError EnableAutoJoinAudio(bool bEnable)
+        {
+            AutoJoinAudio = bEnable;
+            CZoomSDKeDotNetWrap.Log($"EnableAutoJoinAudio {bEnable}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public SDKError EnableAutoFullScreenVideoWhenJoinMeeting(bool bEnable)
+        {
+            AutoFullScreenVideo = bEnable;
+            CZoomSDKeDotNetWrap.Log($"EnableAutoFullScreenVideoWhenJoinMeeting {bEnable}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public ICameraInfoDotNetWrap[] GetCameraList() => cameras.ToArray<ICameraInfoDotNetWrap>();
+
+        public SDKError SelectCamera(string deviceId) => Select(cameras, deviceId, "camera");
+
+        internal static SDKError Select(DeviceInfo[] devices, string deviceId, string kind)
+        {
+            if (devices.All(d => d.GetDeviceId() != deviceId))
+                return SDKError.SDKERR_INVALID_PARAMETER;
+            foreach (var device in devices)
+                device.Selected = device.GetDeviceId() == deviceId;
+            CZoomSDKeDotNetWrap.Log($"Select {kind} {deviceId}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+    }
+}
