@@ -15,8 +15,10 @@ namespace ZOOM_SDK_DOTNET_WRAP
         private readonly AuthServiceDotNetWrap auth;
         private readonly MeetingServiceDotNetWrap meeting;
         private readonly SettingServiceDotNetWrap setting = new SettingServiceDotNetWrap();
+        private readonly CustomizedResourceHelperDotNetWrap customizedResources = new CustomizedResourceHelperDotNetWrap();
 
         internal bool Initialized { get; private set; }
+        internal string WebDomain { get; private set; }
 
         private CZoomSDKeDotNetWrap()
         {
@@ -27,7 +29,8 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public SDKError Initialize(InitParam initParam)
         {
             Initialized = true;
-            Log($"Initialize web_domain={initParam.web_domain}");
+            WebDomain = initParam.web_domain;
+            Log($"Initialize web_domain={initParam.web_domain} brand_name={initParam.brand_name} language={initParam.config_opts.customized_language.language_info}");
             return SDKError.SDKERR_SUCCESS;
         }
 
@@ -41,6 +44,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public IAuthServiceDotNetWrap GetAuthServiceWrap() => auth;
         public IMeetingServiceDotNetWrap GetMeetingServiceWrap() => meeting;
         public ISettingServiceDotNetWrap GetSettingServiceWrap() => setting;
+        public ICustomizedResourceHelperDotNetWrap RetrieveCustomizedResourceHelperWrap() => customizedResources;
 
         internal bool Authenticated => auth.Authenticated;
 

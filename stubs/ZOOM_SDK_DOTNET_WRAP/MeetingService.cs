@@ -1,4 +1,4 @@
-// Stand-in for the Zoom meeting SDK's .NET wrapper: the meeting service and its controllers. Join
+// Stand-in for the Zoom meeting SDK's .NET wrapper: the meeting service and its controllers. Join or Start
 // with a meeting number gives CONNECTING then INMEETING; Leave gives DISCONNECTING then ENDED.
 // See README.
 namespace ZOOM_SDK_DOTNET_WRAP
@@ -6,16 +6,30 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public interface IMeetingServiceDotNetWrap
     {
         SDKError Join(JoinParam joinParam);
+        SDKError Start(StartParam startParam);
         SDKError Leave(LeaveMeetingCmd leaveCmd);
         MeetingStatus GetMeetingStatus();
         IMeetingUIControllerDotNetWrap GetUIController();
         IMeetingShareControllerDotNetWrap GetMeetingShareController();
+        IMeetingConfigurationDotNetWrap GetMeetingConfiguration();
+        IMeetingInfoDotNetWrap GetMeetingInfo();
         void Add_CB_onMeetingStatusChanged(onMeetingStatusChanged cb);
     }
 
     public interface IMeetingUIControllerDotNetWrap
     {
         SDKError SwitchToVideoWall();
+        // Raised by the meeting UI when its invite button or custom live-stream menu is clicked.
+        void Add_CB_onInviteBtnClicked(onInviteBtnClicked cb);
+        void Add_CB_onCustomLiveStreamMenuClicked(onCustomLiveStreamMenuClicked cb);
+    }
+
+    public interface IMeetingInfoDotNetWrap
+    {
+        ulong GetMeetingNumber();
+        string GetMeetingTopic();
+        string GetMeetingPassword();
+        string GetJoinMeetingUrl();
     }
 
     public interface IMeetingShareControllerDotNetWrap
@@ -23,10 +37,14 @@ namespace ZOOM_SDK_DOTNET_WRAP
         SDKError ShowSharingAppSelectWnd();
     }
 
-    internal class MeetingServiceDotNetWrap : IMeetingServiceDotNetWrap, IMeetingUIControllerDotNetWrap, IMeetingShareControllerDotNetWrap
+    internal class MeetingServiceDotNetWrap : IMeetingServiceDotNetWrap, IMeetingUIControllerDotNetWrap, IMeetingShareControllerDotNetWrap, IMeetingInfoDotNetWrap
     {
         private readonly CZoomSDKeDotNetWrap sdk;
         private onMeetingStatusChanged meetingStatusChanged;
+        private onInviteBtnClicked inviteBtnClicked;
+        private onCustomLiveStreamMenuClicked customLiveStreamMenuClicked;
+        private readonly MeetingConfigurationDotNetWrap configuration = new MeetingConfigurationDotNetWrap();
+        private string password = "";
         private MeetingStatus status = MeetingStatus.MEETING_STATUS_IDLE;
 
         internal ulong MeetingNumber { get; private set; }
@@ -39,18 +57,32 @@ namespace ZOOM_SDK_DOTNET_WRAP
 
         public IMeetingUIControllerDotNetWrap GetUIController() => this;
         public IMeetingShareControllerDotNetWrap GetMeetingShareController() => this;
+        public IMeetingConfigurationDotNetWrap GetMeetingConfiguration() => configuration;
+        public IMeetingInfoDotNetWrap GetMeetingInfo() => this;
+
+        public void Add_CB_onInviteBtnClicked(onInviteBtnClicked cb) => inviteBtnClicked += cb;
+        public void Add_CB_onCustomLiveStreamMenuClicked(onCustomLiveStreamMenuClicked cb) => customLiveStreamMenuClicked += cb;
+
+        public ulong GetMeetingNumber() => MeetingNumber;
+        // The stand-in has no meeting server that keeps a topic.
+        public string GetMeetingTopic() => "";
+        public string GetMeetingPassword() => password;
+        public string GetJoinMeetingUrl() => $"{sdk.WebDomain}/j/{MeetingNumber}" + (password == "" ? "" : "?pwd=" + System.Uri.EscapeDataString(password));
 
         private bool InMeeting => status == MeetingStatus.MEETING_STATUS_CONNECTING || status == MeetingStatus.MEETING_STATUS_INMEETING;
 
-        public SDKError Join(JoinParam joinParam) => Enter("Join", joinParam.withoutloginJoin.meetingNumber);
+        public SDKError Join(JoinParam joinParam) => Enter("Join", joinParam.withoutloginJoin.meetingNumber, joinParam.withoutloginJoin.psw);
 
-        private SDKError Enter(string call, ulong meetingNumber)
+        public SDKError Start(StartParam startParam) => Enter("Start", startParam.withoutloginStart.meetingNumber);
+
+        private SDKError Enter(string call, ulong meetingNumber, string psw = null)
         {
             if (!sdk.Authenticated)
                 return SDKError.SDKERR_UNAUTHENTICATION;
             if (meetingNumber == 0 || InMeeting)
                 return SDKError.SDKERR_WRONG_USEAGE;
             MeetingNumber = meetingNumber;
+            password = psw ?? "";
             CZoomSDKeDotNetWrap.Log($"{call} meeting {meetingNumber}");
             SetStatus(MeetingStatus.MEETING_STATUS_CONNECTING);
             SetStatus(MeetingStatus.MEETING_STATUS_INMEETING);

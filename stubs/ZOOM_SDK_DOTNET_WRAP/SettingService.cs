@@ -1,6 +1,8 @@
 // Stand-in for the Zoom meeting SDK's .NET wrapper: the setting service and the devices it lists.
 // A machine's devices are not read: two cameras stand for them. It keeps the selected devices and
 // the options that callers set. See README.
+using System;
+using System.IO;
 using System.Linq;
 
 namespace ZOOM_SDK_DOTNET_WRAP
@@ -10,6 +12,14 @@ namespace ZOOM_SDK_DOTNET_WRAP
         IAudioSettingContextDotNetWrap GetAudioSettings();
         IGeneralSettingContextDotNetWrap GetGeneralSettings();
         IVideoSettingContextDotNetWrap GetVideoSettings();
+        IRecordingSettingContextDotNetWrap GetRecordingSettings();
+        SDKError ShowSettingDlg(ref ValueType param);
+    }
+
+    public interface IRecordingSettingContextDotNetWrap
+    {
+        string GetRecordingPath();
+        SDKError SetRecordingPath(string szPath);
     }
 
     public interface IAudioSettingContextDotNetWrap
@@ -53,7 +63,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public bool IsSelectedDevice() => Selected;
     }
 
-    internal class SettingServiceDotNetWrap : ISettingServiceDotNetWrap, IAudioSettingContextDotNetWrap, IGeneralSettingContextDotNetWrap, IVideoSettingContextDotNetWrap
+    internal class SettingServiceDotNetWrap : ISettingServiceDotNetWrap, IAudioSettingContextDotNetWrap, IGeneralSettingContextDotNetWrap, IVideoSettingContextDotNetWrap, IRecordingSettingContextDotNetWrap
     {
         private readonly DeviceInfo[] cameras =
         {
@@ -67,6 +77,30 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public IAudioSettingContextDotNetWrap GetAudioSettings() => this;
         public IGeneralSettingContextDotNetWrap GetGeneralSettings() => this;
         public IVideoSettingContextDotNetWrap GetVideoSettings() => this;
+        public IRecordingSettingContextDotNetWrap GetRecordingSettings() => this;
+
+        private string recordingPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Zoom");
+        internal bool SettingDlgShown { get; private set; }
+
+        public string GetRecordingPath() => recordingPath;
+
+        public SDKError SetRecordingPath(string szPath)
+        {
+            if (string.IsNullOrEmpty(szPath))
+                return SDKError.SDKERR_INVALID_PARAMETER;
+            recordingPath = szPath;
+            CZoomSDKeDotNetWrap.Log($"SetRecordingPath {szPath}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public SDKError ShowSettingDlg(ref ValueType param)
+        {
+            if (!(param is ShowSettingDlgParam dlgParam))
+                return SDKError.SDKERR_INVALID_PARAMETER;
+            SettingDlgShown = dlgParam.bShow;
+            CZoomSDKeDotNetWrap.Log($"ShowSettingDlg {dlgParam.bShow}");
+            return SDKError.SDKERR_SUCCESS;
+        }
 
         public SDKError EnableAutoJoinAudio(bool bEnable)
         {

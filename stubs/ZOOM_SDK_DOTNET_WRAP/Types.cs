@@ -66,9 +66,30 @@ namespace ZOOM_SDK_DOTNET_WRAP
         SDK_UT_WITHOUT_LOGIN,
     }
 
+    public enum CustomizedLanguageType
+    {
+        CustomizedLanguage_None,
+        CustomizedLanguage_FilePath,
+    }
+
+    public struct CustomizedLanguageInfo
+    {
+        public string language_name;
+        public string language_info;
+        public CustomizedLanguageType langType;
+    }
+
+    public struct ConfigurableOptions
+    {
+        public CustomizedLanguageInfo customized_language;
+    }
+
     public struct InitParam
     {
         public string web_domain;
+        public string support_url;
+        public string brand_name;
+        public ConfigurableOptions config_opts;
     }
 
     public struct AuthParam
@@ -82,6 +103,9 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public ulong meetingNumber;
         public string userName;
         public string psw;
+        public string customer_key;
+        public bool isVideoOff;
+        public bool isAudioOff;
     }
 
     public struct JoinParam
@@ -90,6 +114,43 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public JoinParam4WithoutLogin withoutloginJoin;
     }
 
+    public enum ZoomUserType
+    {
+        ZoomUserType_APIUSER,
+    }
+
+    public struct StartParam4WithoutLogin
+    {
+        public ulong meetingNumber;
+        public string userZAK;
+        public string userName;
+        public ZoomUserType zoomuserType;
+        public string customer_key;
+        public bool isVideoOff;
+        public bool isAudioOff;
+    }
+
+    public struct StartParam
+    {
+        public SDKUserType userType;
+        public StartParam4WithoutLogin withoutloginStart;
+    }
+
+    public struct ShowSettingDlgParam
+    {
+        public bool bShow;
+    }
+
+    public enum SDKCustomizedStringType
+    {
+        SDK_Customized_Title_App,
+    }
+
+    // The login service is not stood in: only the types of a login callback's signature.
+    public enum LOGINSTATUS { }
+    public enum LOGINFAILREASON { }
+    public interface IAccountInfo { }
+
     public struct HWNDDotNet
     {
         public uint value;
@@ -97,4 +158,5 @@ namespace ZOOM_SDK_DOTNET_WRAP
 
     public delegate void onAuthenticationReturn(AuthResult ret);
     public delegate void onMeetingStatusChanged(MeetingStatus status, int iResult);
+    public delegate void onInviteBtnClicked();
 }
