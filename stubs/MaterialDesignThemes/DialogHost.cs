@@ -35,7 +35,7 @@ namespace MaterialDesignThemes.Wpf
 
         internal DialogSession(DialogHost owner) { this.owner = owner; }
 
-        public bool IsEnded { get; internal set; }
+        internal bool IsEnded { get; set; }
 
         public void Close() => Close(null);
 
