@@ -1,4 +1,5 @@
 using System.Net;
+using RestSharp;
 
 namespace ZendaRo.Services.GalsanorApi
 {
@@ -20,6 +21,8 @@ namespace ZendaRo.Services.GalsanorApi
         {
             StatusCode = statusCode;
         }
+        public GalsanorApiResult(IRestResponse response) : this(response.StatusCode) { }
+
         /// <summary>
         /// Converts another Result. Failures map to 500, because the original status is not known.
         /// </summary>
@@ -46,5 +49,10 @@ namespace ZendaRo.Services.GalsanorApi
         public readonly T Data;
 
         public GalsanorApiResult(GalsanorApiResult result) : base(result) { }
+
+        public GalsanorApiResult(IRestResponse<T> response) : base(response)
+        {
+            Data = response.Data;
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace ZendaRo.Services.GalsanorApi
         private readonly ILogger logger = LogManager.GetCurrentClassLogger();
 
         private readonly SemaphoreSlim tokenRefreshSemaphore = new SemaphoreSlim(1, 1);
-        private readonly RestClient galsanorClient = new RestClient(GalsanorApiUrl);
+        private readonly RestClient galsanorClient = new RestClient(Properties.Settings.Default.GalsanorApiUrl);
 
         public GalsanorApiService(IAuthenticationService auth)
         {

@@ -1,4 +1,4 @@
-namespace ZendaRo.Services.Zoom
+namespace ZendaRo.Util
 {
     /// <summary>
     /// Rectangle definition between client coordinates and screen coordinates

@@ -61,6 +61,7 @@ namespace ZendaRo.Services.Zoom {
 
             // Auth Zoom SDK
             if (!sdkAuthenticated) {
+                this.onInitComplete = onInitComplete;
                 var authParam = new AuthParam {
                     appKey = settings.ZoomAppKey,
                     appSecret = settings.ZoomAppSecret
@@ -503,9 +504,8 @@ namespace ZendaRo.Services.Zoom {
                 sdkAuthenticated = true;
 
                 ApplyGlobalConfiguration();
-
-                onInitComplete?.Invoke(res);
             }
+            onInitComplete?.Invoke(res);
             logger.Log(
                 res.IsError ? LogLevel.Error : LogLevel.Debug,
                 "SDK Authentication: {res}",
@@ -681,7 +681,7 @@ namespace ZendaRo.Services.Zoom {
                 if (res.IsSuccess) {
                     pinnedUserId = null;
                 }
-                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus((uint)previousUserId, disconnected? UserPinedState.Disconnected : UserPinedState.Unpinned));
+                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus((uint)previousUserId, disconnected? UserPinedState.PinnedDisconnecting : UserPinedState.Unpinned));
                 logger.Log(
                     res.IsError ? LogLevel.Error : LogLevel.Debug,
                     "Unpin user {userId}: {res}",

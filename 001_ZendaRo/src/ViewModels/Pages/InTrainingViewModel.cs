@@ -372,7 +372,7 @@ namespace ZendaRo.ViewModels.Pages
             {
                 switch (liveTraining.Role)
                 {
-                    case LiveTrainingRole.Attendee:
+                    case LiveTrainingRole.Participant:
                         res = zoomService.JoinAsParticipant(
                             liveTraining.LiveId,
                             userName,

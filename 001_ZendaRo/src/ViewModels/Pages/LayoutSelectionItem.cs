@@ -8,7 +8,6 @@ using ZendaRo.Util;
 using ZendaRo.ViewModels.Components;
 using ZendaRo.Views.Components;
 using ZendaRo.Models;
-using ZendaRo.Events;
 using System.Runtime.CompilerServices;
 using MaterialDesignThemes.Wpf;
 

@@ -4,7 +4,6 @@ using Prism.Mvvm;
 using Prism.Regions;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
-using ZendaRo.Services.TrainingPageNavigation;
 using ZendaRo.Services.Users;
 using ZendaRo.Util;
 
@@ -90,7 +89,7 @@ namespace ZendaRo.ViewModels.Pages
           // A null user keeps the page open for another try.
           if (user != null)
           {
-            regionManager.RequestNavigate("MainWindowRegion", nameof(Views.TrainingListView));
+            regionManager.RequestNavigate("MainWindowRegion", nameof(Views.Pages.TrainingListView));
           }
         }
         finally

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Data;
 using ZendaRo.Models;
-using ZendaRo.RemoteLoggingService;
 using ZendaRo.Services.DialogService;
 using ZendaRo.Services.LiveTrainings;
 using ZendaRo.Services.Users;

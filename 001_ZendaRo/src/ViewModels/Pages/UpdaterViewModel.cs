@@ -206,7 +206,7 @@ namespace ZendaRo.ViewModels.Pages
               { "Status", updateInfo.Status.ToString() },
             });
             regionManager.RequestNavigate("MainWindowRegion",
-              nameof(Views.LoginView),
+              nameof(Views.Pages.LoginView),
               new NavigationParameters { { ViewModels.Pages.LoginViewModel.AutoLoginNavigationPropertyName, true } });
             break;
         }

@@ -1,0 +1,12 @@
+namespace ZendaRo.Services.Zoom.Events
+{
+    /// <summary>
+    /// Pin state of a user's video; PinnedDisconnecting is the pinned user leaving the meeting.
+    /// </summary>
+    public enum UserPinedState
+    {
+        Pinned,
+        Unpinned,
+        PinnedDisconnecting
+    }
+}
