@@ -6,6 +6,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
     {
         SDKError SDKAuth(AuthParam authParam);
         void Add_CB_onAuthenticationReturn(onAuthenticationReturn cb);
+        void Remove_CB_onAuthenticationReturn(onAuthenticationReturn cb);
     }
 
     internal class AuthServiceDotNetWrap : IAuthServiceDotNetWrap
@@ -18,6 +19,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         internal AuthServiceDotNetWrap(CZoomSDKeDotNetWrap sdk) => this.sdk = sdk;
 
         public void Add_CB_onAuthenticationReturn(onAuthenticationReturn cb) => authenticationReturn += cb;
+        public void Remove_CB_onAuthenticationReturn(onAuthenticationReturn cb) => authenticationReturn -= cb;
 
         public SDKError SDKAuth(AuthParam authParam)
         {

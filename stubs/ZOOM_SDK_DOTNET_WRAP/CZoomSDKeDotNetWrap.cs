@@ -14,6 +14,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
 
         private readonly AuthServiceDotNetWrap auth;
         private readonly MeetingServiceDotNetWrap meeting;
+        private readonly CustomizedUIMgrDotNetWrap customizedUI;
         private readonly SettingServiceDotNetWrap setting = new SettingServiceDotNetWrap();
         private readonly CustomizedResourceHelperDotNetWrap customizedResources = new CustomizedResourceHelperDotNetWrap();
 
@@ -24,6 +25,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         {
             auth = new AuthServiceDotNetWrap(this);
             meeting = new MeetingServiceDotNetWrap(this);
+            customizedUI = new CustomizedUIMgrDotNetWrap(this);
         }
 
         public SDKError Initialize(InitParam initParam)
@@ -44,9 +46,12 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public IAuthServiceDotNetWrap GetAuthServiceWrap() => auth;
         public IMeetingServiceDotNetWrap GetMeetingServiceWrap() => meeting;
         public ISettingServiceDotNetWrap GetSettingServiceWrap() => setting;
+        public ICustomizedUIMgrDotNetWrap GetCustomizedUIMgrWrap() => customizedUI;
         public ICustomizedResourceHelperDotNetWrap RetrieveCustomizedResourceHelperWrap() => customizedResources;
 
         internal bool Authenticated => auth.Authenticated;
+        internal bool AutoJoinAudio => setting.AutoJoinAudio;
+        internal MeetingControllersDotNetWrap MeetingControllers => meeting.Controllers;
 
         internal static void Log(string message) => Console.Error.WriteLine("[zoom-sdk] " + message);
 

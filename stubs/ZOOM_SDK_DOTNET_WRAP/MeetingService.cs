@@ -14,6 +14,11 @@ namespace ZOOM_SDK_DOTNET_WRAP
         IMeetingConfigurationDotNetWrap GetMeetingConfiguration();
         IMeetingInfoDotNetWrap GetMeetingInfo();
         void Add_CB_onMeetingStatusChanged(onMeetingStatusChanged cb);
+        void Remove_CB_onMeetingStatusChanged(onMeetingStatusChanged cb);
+        IMeetingParticipantsControllerDotNetWrap GetMeetingParticipantsController();
+        IMeetingChatControllerDotNetWrap GetMeetingChatController();
+        IMeetingAudioControllerDotNetWrap GetMeetingAudioController();
+        IMeetingVideoControllerDotNetWrap GetMeetingVideoController();
     }
 
     public interface IMeetingUIControllerDotNetWrap
@@ -35,6 +40,8 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public interface IMeetingShareControllerDotNetWrap
     {
         SDKError ShowSharingAppSelectWnd();
+        SDKError StartSharePureComputerAudio();
+        SDKError StopShare();
     }
 
     internal class MeetingServiceDotNetWrap : IMeetingServiceDotNetWrap, IMeetingUIControllerDotNetWrap, IMeetingShareControllerDotNetWrap, IMeetingInfoDotNetWrap
@@ -48,10 +55,18 @@ namespace ZOOM_SDK_DOTNET_WRAP
         private MeetingStatus status = MeetingStatus.MEETING_STATUS_IDLE;
 
         internal ulong MeetingNumber { get; private set; }
+        internal readonly MeetingControllersDotNetWrap Controllers = new MeetingControllersDotNetWrap();
+        internal bool ComputerAudioShared { get; private set; }
 
         internal MeetingServiceDotNetWrap(CZoomSDKeDotNetWrap sdk) => this.sdk = sdk;
 
         public void Add_CB_onMeetingStatusChanged(onMeetingStatusChanged cb) => meetingStatusChanged += cb;
+        public void Remove_CB_onMeetingStatusChanged(onMeetingStatusChanged cb) => meetingStatusChanged -= cb;
+
+        public IMeetingParticipantsControllerDotNetWrap GetMeetingParticipantsController() => Controllers;
+        public IMeetingChatControllerDotNetWrap GetMeetingChatController() => Controllers;
+        public IMeetingAudioControllerDotNetWrap GetMeetingAudioController() => Controllers;
+        public IMeetingVideoControllerDotNetWrap GetMeetingVideoController() => Controllers;
 
         public MeetingStatus GetMeetingStatus() => status;
 
@@ -71,11 +86,20 @@ namespace ZOOM_SDK_DOTNET_WRAP
 
         private bool InMeeting => status == MeetingStatus.MEETING_STATUS_CONNECTING || status == MeetingStatus.MEETING_STATUS_INMEETING;
 
-        public SDKError Join(JoinParam joinParam) => Enter("Join", joinParam.withoutloginJoin.meetingNumber, joinParam.withoutloginJoin.psw);
+        public SDKError Join(JoinParam joinParam)
+        {
+            var join = joinParam.withoutloginJoin;
+            return Enter("Join", join.meetingNumber, join.userName, false, join.isVideoOff, join.isAudioOff, join.psw);
+        }
 
-        public SDKError Start(StartParam startParam) => Enter("Start", startParam.withoutloginStart.meetingNumber);
+        // The own user starts the meeting as its host.
+        public SDKError Start(StartParam startParam)
+        {
+            var start = startParam.withoutloginStart;
+            return Enter("Start", start.meetingNumber, start.userName, true, start.isVideoOff, start.isAudioOff);
+        }
 
-        private SDKError Enter(string call, ulong meetingNumber, string psw = null)
+        private SDKError Enter(string call, ulong meetingNumber, string userName, bool host, bool videoOff, bool audioOff, string psw = null)
         {
             if (!sdk.Authenticated)
                 return SDKError.SDKERR_UNAUTHENTICATION;
@@ -85,7 +109,9 @@ namespace ZOOM_SDK_DOTNET_WRAP
             password = psw ?? "";
             CZoomSDKeDotNetWrap.Log($"{call} meeting {meetingNumber}");
             SetStatus(MeetingStatus.MEETING_STATUS_CONNECTING);
+            Controllers.Enter(userName, host, videoOff, audioOff, sdk.AutoJoinAudio);
             SetStatus(MeetingStatus.MEETING_STATUS_INMEETING);
+            Controllers.Joined();
             return SDKError.SDKERR_SUCCESS;
         }
 
@@ -96,6 +122,8 @@ namespace ZOOM_SDK_DOTNET_WRAP
             CZoomSDKeDotNetWrap.Log($"Leave {leaveCmd} meeting {MeetingNumber}");
             SetStatus(MeetingStatus.MEETING_STATUS_DISCONNECTING);
             SetStatus(MeetingStatus.MEETING_STATUS_ENDED);
+            Controllers.Left();
+            ComputerAudioShared = false;
             return SDKError.SDKERR_SUCCESS;
         }
 
@@ -116,6 +144,18 @@ namespace ZOOM_SDK_DOTNET_WRAP
         {
             CZoomSDKeDotNetWrap.Log("ShowSharingAppSelectWnd");
             return InMeeting ? SDKError.SDKERR_SUCCESS : SDKError.SDKERR_WRONG_USEAGE;
+        }
+
+        public SDKError StartSharePureComputerAudio() => ShareComputerAudio(true, "StartSharePureComputerAudio");
+        public SDKError StopShare() => ShareComputerAudio(false, "StopShare");
+
+        private SDKError ShareComputerAudio(bool shared, string call)
+        {
+            if (status != MeetingStatus.MEETING_STATUS_INMEETING)
+                return SDKError.SDKERR_WRONG_USEAGE;
+            ComputerAudioShared = shared;
+            CZoomSDKeDotNetWrap.Log(call);
+            return SDKError.SDKERR_SUCCESS;
         }
     }
 }

@@ -25,6 +25,19 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public interface IAudioSettingContextDotNetWrap
     {
         SDKError EnableAutoJoinAudio(bool bEnable);
+        IMicInfoDotNetWrap[] GetMicList();
+        SDKError SelectMic(string deviceId, string deviceName);
+        ISpeakerInfoDotNetWrap[] GetSpeakerList();
+        SDKError SelectSpeaker(string deviceId, string deviceName);
+        SDKError EnableHoldSpaceKeyToSpeak(bool bEnable);
+        SDKError EnableAutoAdjustMic(bool bEnable);
+        bool IsAutoAdjustMicEnabled();
+        SDKError EnableMicOriginalInput(bool bEnable);
+        bool IsMicOriginalInputEnable();
+        void Add_CB_onComputerMicDeviceChanged(onComputerMicDeviceChanged cb);
+        void Remove_CB_onComputerMicDeviceChanged(onComputerMicDeviceChanged cb);
+        void Add_CB_onComputerSpeakerDeviceChanged(onComputerSpeakerDeviceChanged cb);
+        void Remove_CB_onComputerSpeakerDeviceChanged(onComputerSpeakerDeviceChanged cb);
     }
 
     public interface IGeneralSettingContextDotNetWrap
@@ -36,6 +49,11 @@ namespace ZOOM_SDK_DOTNET_WRAP
     {
         ICameraInfoDotNetWrap[] GetCameraList();
         SDKError SelectCamera(string deviceId);
+        SDKError EnableAlwaysUse16v9(bool bEnable);
+        SDKError EnableVideoMirrorEffect(bool bEnable);
+        SDKError EnableAlwaysShowNameOnVideo(bool bEnable);
+        void Add_CB_onComputerCamDeviceChanged(onComputerCamDeviceChanged cb);
+        void Remove_CB_onComputerCamDeviceChanged(onComputerCamDeviceChanged cb);
     }
 
     public interface ICameraInfoDotNetWrap
@@ -45,7 +63,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         bool IsSelectedDevice();
     }
 
-    internal class DeviceInfo : ICameraInfoDotNetWrap
+    internal class DeviceInfo : ICameraInfoDotNetWrap, IMicInfoDotNetWrap, ISpeakerInfoDotNetWrap
     {
         private readonly string id;
         private readonly string name;
@@ -63,7 +81,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
         public bool IsSelectedDevice() => Selected;
     }
 
-    internal class SettingServiceDotNetWrap : ISettingServiceDotNetWrap, IAudioSettingContextDotNetWrap, IGeneralSettingContextDotNetWrap, IVideoSettingContextDotNetWrap, IRecordingSettingContextDotNetWrap
+    internal partial class SettingServiceDotNetWrap : ISettingServiceDotNetWrap, IAudioSettingContextDotNetWrap, IGeneralSettingContextDotNetWrap, IVideoSettingContextDotNetWrap, IRecordingSettingContextDotNetWrap
     {
         private readonly DeviceInfo[] cameras =
         {

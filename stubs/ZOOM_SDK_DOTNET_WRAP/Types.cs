@@ -82,6 +82,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public struct ConfigurableOptions
     {
         public CustomizedLanguageInfo customized_language;
+        public int optionalFeatures;
     }
 
     public struct InitParam
@@ -122,6 +123,7 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public struct StartParam4WithoutLogin
     {
         public ulong meetingNumber;
+        public string userID;
         public string userZAK;
         public string userName;
         public ZoomUserType zoomuserType;
