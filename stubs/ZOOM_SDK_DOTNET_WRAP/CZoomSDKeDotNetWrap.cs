@@ -4,6 +4,7 @@
 // Each call that changes state writes one line to standard error. See README.
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace ZOOM_SDK_DOTNET_WRAP
 {
@@ -55,14 +56,24 @@ namespace ZOOM_SDK_DOTNET_WRAP
 
         internal static void Log(string message) => Console.Error.WriteLine("[zoom-sdk] " + message);
 
-        /// <summary>Raises a callback on the caller's message loop when it has one, else at once.</summary>
+        private static readonly object raiseGate = new object();
+        private static Task raised = Task.CompletedTask;
+
+        /// <summary>
+        /// Raises a callback on the caller's message loop when it has one, else at once. On a message
+        /// loop it comes a moment later and in order, as a meeting's answers do, so a window shown by
+        /// the call has loaded first.
+        /// </summary>
         internal static void Raise(Action callback)
         {
             var context = SynchronizationContext.Current;
             if (context == null)
+            {
                 callback();
-            else
-                context.Post(_ => callback(), null);
+                return;
+            }
+            lock (raiseGate)
+                raised = raised.ContinueWith(_ => Task.Delay(100)).Unwrap().ContinueWith(_ => context.Post(__ => callback(), null));
         }
     }
 }

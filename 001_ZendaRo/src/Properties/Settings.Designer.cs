@@ -106,7 +106,7 @@ namespace ZendaRo.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("_UpdaterPublicKey_")]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string UpdaterPublicKey {
             get {
                 return ((string)(this["UpdaterPublicKey"]));
