@@ -177,12 +177,19 @@ namespace ZOOM_SDK_DOTNET_WRAP
             });
         }
 
-        /// <summary>Raised after INMEETING: the own user joins; a started meeting makes it the host.</summary>
+        /// <summary>
+        /// Raised after INMEETING: the own user joins, its audio and video state are reported, and a
+        /// started meeting makes it the host.
+        /// </summary>
         internal void Joined()
         {
             var own = Own;
             CZoomSDKeDotNetWrap.Log($"user {own.Id} joined as {own.Name}");
             CZoomSDKeDotNetWrap.Raise(() => userJoin?.Invoke(new[] { own.Id }));
+            if (own.AudioJoinType != AudioType.AUDIOTYPE_NONE)
+                RaiseAudioStatus(new[] { own });
+            var video = own.VideoOn ? VideoStatus.Video_ON : VideoStatus.Video_OFF;
+            CZoomSDKeDotNetWrap.Raise(() => userVideoStatusChange?.Invoke(own.Id, video));
             if (own.Host)
                 CZoomSDKeDotNetWrap.Raise(() => hostChangeNotification?.Invoke(own.Id));
         }
