@@ -109,6 +109,9 @@ namespace ZendaRo.Tests
         protected static NavigationContext Navigation(NavigationParameters parameters = null) =>
             new NavigationContext(null, new Uri("Page", UriKind.Relative), parameters ?? new NavigationParameters());
 
+        /// <summary>Enum sequences compare by name (Mono's enum arrays do not compare with lists).</summary>
+        protected static string Seq<T>(IEnumerable<T> items) => string.Join(",", items);
+
         protected static bool Until(Func<bool> condition, int milliseconds = 5000)
         {
             var watch = Stopwatch.StartNew();
