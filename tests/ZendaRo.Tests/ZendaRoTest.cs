@@ -66,11 +66,11 @@ namespace ZendaRo.Tests
 
         protected T Get<T>()
         {
+            // xunit sets its own context on the test's thread (also on one an await resumes on);
+            // without one, SDK callbacks and UIThread events come at once.
+            SynchronizationContext.SetSynchronizationContext(null);
             if (container == null)
             {
-                // xunit sets its own context just before the test body; without one, SDK callbacks
-                // and UIThread events come at once.
-                SynchronizationContext.SetSynchronizationContext(null);
                 container = new UnityContainerExtension();
                 container.RegisterInstance<IEventAggregator>(new EventAggregator());
                 container.RegisterInstance<IRegionManager>(Regions);
