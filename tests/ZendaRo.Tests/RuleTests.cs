@@ -65,7 +65,7 @@ namespace ZendaRo.Tests
         public void SettingsConfiguration_ReportsTheFirstRunOnceAndStoresIt()
         {
             var settings = (ApplicationSettingsBase)Activator.CreateInstance(ZendaRoTest.Settings.GetType());
-            settings.Reset();
+            settings["DidRunOnce"] = false; // as stored before the first run
 
             var first = new SettingsConfiguration(new AssemblyReflectionAccessor(null), settings);
             var storedAfterFirst = (bool)settings["DidRunOnce"];
