@@ -120,19 +120,10 @@ namespace ZOOM_SDK_DOTNET_WRAP
             return SDKError.SDKERR_SUCCESS;
         }
 
-        public SDKError EnableAutoJoinAudio(bool bEnable)
-        {
-            AutoJoinAudio = bEnable;
-            CZoomSDKeDotNetWrap.Log($"EnableAutoJoinAudio {bEnable}");
-            return SDKError.SDKERR_SUCCESS;
-        }
+        public SDKError EnableAutoJoinAudio(bool bEnable) => SetOption(() => AutoJoinAudio = bEnable, "EnableAutoJoinAudio", bEnable);
 
-        public SDKError EnableAutoFullScreenVideoWhenJoinMeeting(bool bEnable)
-        {
-            AutoFullScreenVideo = bEnable;
-            CZoomSDKeDotNetWrap.Log($"EnableAutoFullScreenVideoWhenJoinMeeting {bEnable}");
-            return SDKError.SDKERR_SUCCESS;
-        }
+        public SDKError EnableAutoFullScreenVideoWhenJoinMeeting(bool bEnable) =>
+            SetOption(() => AutoFullScreenVideo = bEnable, "EnableAutoFullScreenVideoWhenJoinMeeting", bEnable);
 
         public ICameraInfoDotNetWrap[] GetCameraList() => cameras.ToArray<ICameraInfoDotNetWrap>();
 
