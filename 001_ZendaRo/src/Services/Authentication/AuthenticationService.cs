@@ -133,7 +133,9 @@ namespace ZendaRo.Services.Authentication
                     }
 
                     var context = await contextTask;
-                    var page = Encoding.UTF8.GetBytes("<html><body>Signed in. You can close this window.</body></html>");
+                    var page = Encoding.UTF8.GetBytes(context.Request.QueryString["error"] == null
+                        ? "<html><body>Signed in. You can close this window.</body></html>"
+                        : "<html><body>Sign-in failed. You can close this window.</body></html>");
                     context.Response.ContentType = "text/html; charset=utf-8";
                     context.Response.ContentLength64 = page.Length;
                     await context.Response.OutputStream.WriteAsync(page, 0, page.Length);

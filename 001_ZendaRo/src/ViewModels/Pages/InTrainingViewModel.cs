@@ -1016,6 +1016,7 @@ namespace ZendaRo.ViewModels.Pages
                 pd.Update(usersService.CurrentUser);
                 UpdateVisibleTiles(pd);
                 InfoBar.ParticipantData = pd;
+                InfoBar.AppUserMeetingData = AppUserMeetingData;
             }
         }
 
