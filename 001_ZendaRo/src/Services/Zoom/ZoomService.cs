@@ -51,7 +51,6 @@ namespace ZendaRo.Services.Zoom {
                 };
                 SDKError res = sdk.Initialize(initParam);
                 if (IsZoomSuccess(res)) {
-                    this.onInitComplete = onInitComplete;
                     InitGlobalServices();
                     sdkInitialized = true;
                 } else {
