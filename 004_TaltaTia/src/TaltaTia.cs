@@ -35,11 +35,11 @@ namespace TaltaTia
             {
                 if (!string.IsNullOrEmpty(JoinMeeting_URL))
                 {
-                    var comp = JoinMeeting_URL.Split('/').ToList();
+                    var comp = JoinMeeting_URL.Split('?')[0].TrimEnd('/').Split('/').ToList();
                     if (comp != null && comp.Count > 0)
                     {
-                        // Returns the last '/'-separated segment as-is, so any query string or
-                        // trailing slash stays in it; a trailing slash yields "".
+                        // Returns the last '/'-separated segment of the path, without the query
+                        // string (such as a password) or a trailing slash.
                         return comp.Last();
                     }
                 }
@@ -85,9 +85,8 @@ namespace TaltaTia
                 // at each step of joining.
                 CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().SwitchToVideoWall();
 
-                // Fires on the first status change other than ended, which may come before the
-                // meeting is fully joined.
-                if (shouldShowSecondSource == true)
+                // Fires once the meeting is joined, so the share window has a meeting to share into.
+                if (shouldShowSecondSource == true && status == MeetingStatus.MEETING_STATUS_INMEETING)
                 {
                     shouldShowSecondSource = false;
 
@@ -109,14 +108,14 @@ namespace TaltaTia
             joinParam.userType = SDKUserType.SDK_UT_WITHOUT_LOGIN;
             JoinParam4WithoutLogin noLoginJoin = new JoinParam4WithoutLogin();
             // Throws FormatException when the meeting ID is empty or has non-digits; a link ending
-            // in "/123456789" gives 123456789.
+            // in "/123456789" (or "/123456789?pwd=...") gives 123456789.
             noLoginJoin.meetingNumber = ulong.Parse(JoinMeeting_ID);
             joinParam.withoutloginJoin = noLoginJoin;
 
             CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetAudioSettings().EnableAutoJoinAudio(true);
             CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetGeneralSettings().EnableAutoFullScreenVideoWhenJoinMeeting(true);
-            // Registered on every successful auth, so each JoinMeeting call adds one more status
-            // handler to the shared SDK instance.
+            // Removed first, so repeated joins keep one status handler on the shared SDK instance.
+            CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Remove_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Add_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
 
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Join(joinParam);
@@ -194,8 +193,8 @@ namespace TaltaTia
         {
             JoinMeeting_URL = url;
 
-            // Adds a new auth handler on every call; after several calls one authentication result
-            // launches the join once per handler.
+            // Removed first, so after several calls one authentication result launches one join.
+            CZoomSDKeDotNetWrap.Instance.GetAuthServiceWrap().Remove_CB_onAuthenticationReturn(new onAuthenticationReturn(this.JoinMeeting_AuthResponse));
             CZoomSDKeDotNetWrap.Instance.GetAuthServiceWrap().Add_CB_onAuthenticationReturn(new onAuthenticationReturn(this.JoinMeeting_AuthResponse));
 
             AuthParam authParam = new AuthParam();

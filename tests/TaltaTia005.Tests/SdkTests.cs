@@ -49,12 +49,24 @@ namespace TaltaTia.Tests
             Assert.DoesNotContain("[zoom-sdk] ShowSharingAppSelectWnd", Log);
         }
 
+        [Theory]
+        [InlineData(Url + "?pwd=abc")]
+        [InlineData(Url + "/")]
+        public void JoinMeeting_TakesTheNumberBeforeAQueryOrTrailingSlash(string url)
+        {
+            Assert.True(NewSdk().JoinMeeting("key", "secret", url));
+
+            Assert.Contains("[zoom-sdk] Join meeting 123456789", Log);
+        }
+
         [Fact]
-        public void JoinMeetingWSecondSource_ShowsTheShareWindowOnce()
+        public void JoinMeetingWSecondSource_ShowsTheShareWindowOnceInTheMeeting()
         {
             Assert.True(NewSdk().JoinMeetingWSecondSource("key", "secret", Url));
 
             Assert.Single(Log, l => l == "[zoom-sdk] ShowSharingAppSelectWnd");
+            var log = Log.ToList();
+            Assert.True(log.IndexOf("[zoom-sdk] ShowSharingAppSelectWnd") > log.IndexOf("[zoom-sdk] meeting status MEETING_STATUS_INMEETING"));
         }
 
         [Fact]

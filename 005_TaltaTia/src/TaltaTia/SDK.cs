@@ -14,9 +14,9 @@ namespace TaltaTia
 			{
 				if (!string.IsNullOrEmpty(JoinMeeting_URL))
 				{
-					// The ID is the last '/' segment, so ".../j/123456789" gives "123456789"; a
-					// trailing slash gives an empty ID.
-					var URLParts = JoinMeeting_URL.Split('/').ToList();
+					// The ID is the last '/' segment of the path, so ".../j/123456789", ".../j/123456789/"
+					// and ".../j/123456789?pwd=..." give "123456789".
+					var URLParts = JoinMeeting_URL.Split('?')[0].TrimEnd('/').Split('/').ToList();
 
 					if (URLParts != null && URLParts.Count > 0)
 						return URLParts.Last();
@@ -63,9 +63,9 @@ namespace TaltaTia
 				// Every status except ENDED switches the view to the video wall.
 				CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().SwitchToVideoWall();
 
-				if (this.shouldShowSecondSource)
+				if (this.shouldShowSecondSource && MeetingStatus.MEETING_STATUS_INMEETING == status)
 				{
-					// The flag is cleared before opening the picker, so it opens once per join.
+					// Opened once in the meeting; the flag is cleared first, so it opens once per join.
 					this.shouldShowSecondSource = false;
 					CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingShareController().ShowSharingAppSelectWnd();
 				}
@@ -90,9 +90,14 @@ namespace TaltaTia
 			SDKError result = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetAudioSettings().EnableAutoJoinAudio(true);
 			result = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetGeneralSettings().EnableAutoFullScreenVideoWhenJoinMeeting(true);
 
-			// The status handler is registered before Join so early status changes reach it.
+			// The status handler is registered before Join so early status changes reach it; removed
+			// first, so repeated launches keep one handler.
+			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Remove_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
 			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Add_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
 			result = CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Join(joinParam);
+			// A rejected join quits the application, as a failed authentication does.
+			if (result != SDKError.SDKERR_SUCCESS)
+				System.Windows.Forms.Application.Exit();
 		}
 
         public void GetMeetingUIHwnd()
@@ -150,7 +155,9 @@ namespace TaltaTia
         {
 			JoinMeeting_URL = url;
 			// The handler must be registered before SDKAuth; a true result means only that
-			// authentication started, and the join follows in the callback.
+			// authentication started, and the join follows in the callback. Removed first, so
+			// repeated calls keep one handler and one join.
+			CZoomSDKeDotNetWrap.Instance.GetAuthServiceWrap().Remove_CB_onAuthenticationReturn(new onAuthenticationReturn(this.JoinMeeting_AuthResponse));
 			CZoomSDKeDotNetWrap.Instance.GetAuthServiceWrap().Add_CB_onAuthenticationReturn(new onAuthenticationReturn(this.JoinMeeting_AuthResponse));
 
 			AuthParam param = new AuthParam();
