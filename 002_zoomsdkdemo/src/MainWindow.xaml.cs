@@ -17,6 +17,7 @@ namespace zoom_sdk_demo
     public partial class MainWindow : Window
     {
         private AuthParam authParam;
+        private bool uiCallbacksAdded;
         private NotifyIcon notify = new NotifyIcon();
         public MainWindow()
         {
@@ -41,11 +42,9 @@ namespace zoom_sdk_demo
             Interop interop = new Interop();
             interop.mainWindow = this;
             webView.CoreWebView2.AddHostObjectToScript("native", interop);
+            await webView.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync("window.alert = (message) => window.chrome.webview.hostObjects.native.alertMessage(message);");
+            await webView.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync("window.confirm = (message) => window.chrome.webview.hostObjects.native.confirmMessage(message);");
             webView.Source = new Uri(isDebug ? "http://localhost:8080" : "https://FenraVan/index.html");
-
-            await Task.Delay(1300);
-            webView.ExecuteScriptAsync("window.alert = (message) => window.chrome.webview.hostObjects.native.alertMessage(message);");
-            webView.ExecuteScriptAsync("window.confirm = (message) => window.chrome.webview.hostObjects.native.confirmMessage(message);");
         }
 
         public void onMeetingStatusChanged(MeetingStatus status, int iResult) {
@@ -138,14 +137,19 @@ namespace zoom_sdk_demo
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().HideCopyUrlOnInviteWindow(true);
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().HidePollOnMeetingUI(true);
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().RedirectClickCustomLiveStreamMenuEvent(true);
-            CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onInviteBtnClicked(() =>
+            // Added once: each start or join adding them again would post every click twice.
+            if (!uiCallbacksAdded)
             {
-                webView.CoreWebView2.PostWebMessageAsString("Invite Button Clicked " + JObject.FromObject(new {id=service.GetMeetingInfo().GetMeetingNumber().ToString(), title=service.GetMeetingInfo().GetMeetingTopic(), password=service.GetMeetingInfo().GetMeetingPassword(), inviteUrl=service.GetMeetingInfo().GetJoinMeetingUrl()}).ToString());
-            });
-            CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onCustomLiveStreamMenuClicked(() =>
-            {
-                webView.CoreWebView2.PostWebMessageAsString("Live Stream Clicked");
-            });
+                CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onInviteBtnClicked(() =>
+                {
+                    webView.CoreWebView2.PostWebMessageAsString("Invite Button Clicked " + JObject.FromObject(new {id=service.GetMeetingInfo().GetMeetingNumber().ToString(), title=service.GetMeetingInfo().GetMeetingTopic(), password=service.GetMeetingInfo().GetMeetingPassword(), inviteUrl=service.GetMeetingInfo().GetJoinMeetingUrl()}).ToString());
+                });
+                CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onCustomLiveStreamMenuClicked(() =>
+                {
+                    webView.CoreWebView2.PostWebMessageAsString("Live Stream Clicked");
+                });
+            }
+            uiCallbacksAdded = true;
             StartParam param = new StartParam();
             param.userType = SDKUserType.SDK_UT_WITHOUT_LOGIN;
             StartParam4WithoutLogin paramWithoutLogin = new StartParam4WithoutLogin();
@@ -174,14 +178,19 @@ namespace zoom_sdk_demo
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().EnableInviteLinkOnMeetingUI(false);
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().HidePollOnMeetingUI(true);
             CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetMeetingConfiguration().RedirectClickCustomLiveStreamMenuEvent(true);
-            CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onInviteBtnClicked(() =>
+            // Added once: each start or join adding them again would post every click twice.
+            if (!uiCallbacksAdded)
             {
-                webView.CoreWebView2.PostWebMessageAsString("Invite Button Clicked " + JObject.FromObject(new { id = service.GetMeetingInfo().GetMeetingNumber().ToString(), title = service.GetMeetingInfo().GetMeetingTopic(), password = service.GetMeetingInfo().GetMeetingPassword(), inviteUrl = service.GetMeetingInfo().GetJoinMeetingUrl() }).ToString());
-            });
-            CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onCustomLiveStreamMenuClicked(() =>
-            {
-                webView.CoreWebView2.PostWebMessageAsString("Live Stream Clicked");
-            });
+                CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onInviteBtnClicked(() =>
+                {
+                    webView.CoreWebView2.PostWebMessageAsString("Invite Button Clicked " + JObject.FromObject(new { id = service.GetMeetingInfo().GetMeetingNumber().ToString(), title = service.GetMeetingInfo().GetMeetingTopic(), password = service.GetMeetingInfo().GetMeetingPassword(), inviteUrl = service.GetMeetingInfo().GetJoinMeetingUrl() }).ToString());
+                });
+                CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().GetUIController().Add_CB_onCustomLiveStreamMenuClicked(() =>
+                {
+                    webView.CoreWebView2.PostWebMessageAsString("Live Stream Clicked");
+                });
+            }
+            uiCallbacksAdded = true;
             JoinParam param = new JoinParam();
             param.userType = SDKUserType.SDK_UT_WITHOUT_LOGIN;
             JoinParam4WithoutLogin paramWithoutLogin = new JoinParam4WithoutLogin();
@@ -218,9 +227,10 @@ namespace zoom_sdk_demo
             {
                 webView.CoreWebView2.PostWebMessageAsString("SDK Initialized");
                 string recordingPath = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetRecordingSettings().GetRecordingPath();
-                if(recordingPath.Contains("Zoom"))
+                // Only the recording folder's own name loses the word; the folders above it stay.
+                if(Path.GetFileName(recordingPath).Contains("Zoom"))
                 {
-                    CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetRecordingSettings().SetRecordingPath(recordingPath.Replace("Zoom", ""));
+                    CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetRecordingSettings().SetRecordingPath(Path.Combine(Path.GetDirectoryName(recordingPath), Path.GetFileName(recordingPath).Replace("Zoom", "")));
                 }
                 String[] args = Environment.GetCommandLineArgs();
                 if(args.Length < 2)
@@ -231,7 +241,7 @@ namespace zoom_sdk_demo
             } 
             else 
             {
-                this.authSDK();
+                webView.CoreWebView2.PostWebMessageAsString("SDK Auth Error");
             }
         }
         public void onLoginRet(LOGINSTATUS ret, IAccountInfo pAccountInfo, LOGINFAILREASON reason) {
@@ -259,7 +269,7 @@ namespace zoom_sdk_demo
             SDKError error = CZoomSDKeDotNetWrap.Instance.Initialize(initParam);
             if (error != SDKError.SDKERR_SUCCESS)
             {
-                this.InitSDK(message);
+                webView.CoreWebView2.PostWebMessageAsString("SDK Init Error");
             }
             else
             {
@@ -273,6 +283,7 @@ namespace zoom_sdk_demo
 
         private void Wnd_Closing(object sender, CancelEventArgs e)
         {
+            notify.Dispose();
             System.Windows.Application.Current.Shutdown();
         }
     }
