@@ -91,8 +91,8 @@ namespace ZOOM_SDK_DOTNET_WRAP
     {
         SDKError MuteVideo();
         SDKError UnmuteVideo();
-        // Spotlights the user, or ends the spotlight when the user already has it.
         SDKError SpotlightVideo(uint userid);
+        SDKError UnSpotlightVideo(uint userid);
         void Add_CB_onUserVideoStatusChange(onUserVideoStatusChange cb);
         void Remove_CB_onUserVideoStatusChange(onUserVideoStatusChange cb);
     }
@@ -336,8 +336,21 @@ namespace ZOOM_SDK_DOTNET_WRAP
                 return SDKError.SDKERR_NO_PERMISSION;
             if (GetUserByUserID(userid) == null)
                 return SDKError.SDKERR_INVALID_PARAMETER;
-            SpotlightedUserId = SpotlightedUserId == userid ? (uint?)null : userid;
-            CZoomSDKeDotNetWrap.Log($"SpotlightVideo {userid}: spotlight {(SpotlightedUserId == null ? "ended" : "on")}");
+            SpotlightedUserId = userid;
+            CZoomSDKeDotNetWrap.Log($"SpotlightVideo {userid}");
+            return SDKError.SDKERR_SUCCESS;
+        }
+
+        public SDKError UnSpotlightVideo(uint userid)
+        {
+            if (!InMeeting)
+                return SDKError.SDKERR_WRONG_USEAGE;
+            if (!Own.Host)
+                return SDKError.SDKERR_NO_PERMISSION;
+            if (SpotlightedUserId != userid)
+                return SDKError.SDKERR_INVALID_PARAMETER;
+            SpotlightedUserId = null;
+            CZoomSDKeDotNetWrap.Log($"UnSpotlightVideo {userid}");
             return SDKError.SDKERR_SUCCESS;
         }
     }

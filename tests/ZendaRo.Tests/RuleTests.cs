@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Net;
+using System.Windows.Threading;
 using NetSparkleUpdater.AssemblyAccessors;
 using Xunit;
 using ZendaRo.Models;
@@ -13,6 +14,19 @@ namespace ZendaRo.Tests
     public class RuleTests
     {
         private const string Pictures = "https://apicdn.media.example/images/users/42/profile/";
+
+        [Fact]
+        public void Throttle_RunsASingleCallOnce()
+        {
+            var runs = new System.Collections.Generic.List<object>();
+            new DebounceDispatcher().Throttle(50, runs.Add, "size");
+
+            var frame = new DispatcherFrame();
+            new DispatcherTimer(TimeSpan.FromMilliseconds(300), DispatcherPriority.Normal, (s, e) => frame.Continue = false, Dispatcher.CurrentDispatcher).Start();
+            Dispatcher.PushFrame(frame);
+
+            Assert.Equal(new object[] { "size" }, runs);
+        }
 
         [Theory]
         [InlineData("42☐Anna☐", true, 42, "Anna", null)]

@@ -22,7 +22,8 @@ namespace ZendaRo.Tests
             "{\"classId\":10,\"name\":\"Own class\",\"trainerId\":42,\"isLive\":true}," +
             "{\"classId\":11,\"name\":\"Remote class\",\"participationState\":1,\"participationMode\":1,\"isLive\":true,\"liveId\":600}," +
             "{\"classId\":12,\"name\":\"Local class\",\"participationState\":1,\"participationMode\":0,\"isLive\":true}," +
-            "{\"classId\":13,\"name\":\"Later class\",\"trainerId\":42,\"isLive\":false}]";
+            "{\"classId\":13,\"name\":\"Later class\",\"trainerId\":42,\"isLive\":false}," +
+            "{\"classId\":14,\"name\":\"Other trainer's class\",\"trainerId\":7,\"isLive\":true}]";
 
         [Theory]
         [InlineData(200, 200, "Own live Host,Joined live Participant,Own class Host,Remote class Participant")]

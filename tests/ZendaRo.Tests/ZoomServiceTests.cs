@@ -85,6 +85,8 @@ namespace ZendaRo.Tests
             var spotlights = Record<UserSpotlightedVideoZoomEvent, UserSpotlightedStatus>();
             var zoom = InMeeting(host);
             var me = zoom.GetMyself().ZoomUserId;
+            var log = new System.IO.StringWriter();
+            System.Console.SetError(log);
 
             var result = zoom.SpotlightUser(me);
             var spotlighted = zoom.GetMeetingParticipant(me).IsSpotlighted;
@@ -93,7 +95,19 @@ namespace ZendaRo.Tests
             Assert.Equal(error, result.Error);
             Assert.Equal(host, spotlighted);
             Assert.Null(zoom.GetSPotlightUserId());
+            Assert.Equal(host, log.ToString().Contains($"[zoom-sdk] UnSpotlightVideo {me}"));
             Assert.Equal(host ? new[] { $"{me} True", $"{me} False" } : new string[0], spotlights.Select(s => $"{s.ZoomUserId} {s.IsSpotlighted}"));
+        }
+
+        [Fact]
+        public void VideoContainer_WhoseWindowFailed_UninitializesWithItsFailedElement()
+        {
+            var zoom = InMeeting(host: false);
+            Assert.True(zoom.CreateVideoContainer(out var container).IsSuccess);
+
+            Assert.True(container.Initialize(System.IntPtr.Zero).IsError);
+            Assert.True(container.AddActiveVideoElement(out _).IsError);
+            Assert.True(container.Uninitialize().IsSuccess);
         }
 
         [Fact]

@@ -40,13 +40,12 @@ namespace ZendaRo.Util
                 interval -= (int)curTime.Subtract(timerReset).TotalMilliseconds;
             else
             {
-                // if timeout already passed perform the action now
+                // if timeout already passed perform the action now; no timer is needed then
                 action.Invoke(param);
                 timerReset = curTime;
+                return;
             }
 
-            // A timer is started even after an immediate run, so the action fires a second time
-            // after the interval with the same parameter.
             timer = new DispatcherTimer(TimeSpan.FromMilliseconds(interval),
                 priority,
                 (s, e) =>

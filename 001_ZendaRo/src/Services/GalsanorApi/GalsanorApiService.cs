@@ -205,7 +205,7 @@ namespace ZendaRo.Services.GalsanorApi
                     // token.
                     if (authResult.IsError || !authService.IsAccessTokenValid)
                     {
-                        return new GalsanorApiResult(authResult);
+                        return authResult.IsError ? new GalsanorApiResult(authResult) : new GalsanorApiResult(System.Net.HttpStatusCode.Unauthorized);
                     }
                 }
 

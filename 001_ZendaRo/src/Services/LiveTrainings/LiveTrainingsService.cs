@@ -58,7 +58,7 @@ namespace ZendaRo.Services.LiveTrainings
             if (!activities.IsError)
             {
                 trainings.AddRange(activities.Data
-                    .Where(a => a.TrainerId.HasValue ||
+                    .Where(a => a.TrainerId == userId.Value ||
                         (a.ParticipationState == ClassParticipantState.Participant &&
                         a.ParticipationMode == ClassParticipantMode.Remote) ? a.IsLive : false)
                     .Select(a => new LiveTraining(userId == a.TrainerId ?

@@ -203,7 +203,9 @@ namespace ZendaRo.Services.Zoom {
         }
 
         public IEnumerable<ZoomParticipant> GetMeetingParticipantsInfo() {
+            // A participant who left after the id list was read has no user info any more.
             return GetMeetingParticipantsId().Select(uid => participantsController.GetUserByUserID(uid))
+                .Where(info => info != null)
                 .Select(info => new ZoomParticipant(info, info.GetUserID() == pinnedUserId, info.GetUserID() == spotlightedUserId));
         }
 
@@ -725,7 +727,7 @@ namespace ZendaRo.Services.Zoom {
             uint? previousUserId = spotlightedUserId;
             if (previousUserId != null) {
                 if (!disconnected) {
-                    res = new ZoomResult(videoController.SpotlightVideo((uint)previousUserId));
+                    res = new ZoomResult(videoController.UnSpotlightVideo((uint)previousUserId));
                 }
                 if (res.IsSuccess) {
                     spotlightedUserId = null;
@@ -1069,7 +1071,7 @@ namespace ZendaRo.Services.Zoom {
             }
 
             public ZoomResult Uninitialize() {
-                ZoomVideoContainerInternal.Remove_CB_onWindowMsgNotification(OnWindowMsgNotification);
+                ZoomVideoContainerInternal?.Remove_CB_onWindowMsgNotification(OnWindowMsgNotification);
                 RemoveAllVideoElements();
                 ZoomResult res = UninitializeInternal();
                 logger.Log(
@@ -1304,7 +1306,8 @@ namespace ZendaRo.Services.Zoom {
             }
 
             public override ZoomResult Uninitialize(bool skipInternal) {
-                VideoContainer.ZoomVideoContainerInternal.Remove_CB_onRenderUserChanged(OnRenderUserChanged);
+                // An element whose initialization failed has no container.
+                VideoContainer?.ZoomVideoContainerInternal.Remove_CB_onRenderUserChanged(OnRenderUserChanged);
                 return base.Uninitialize(skipInternal);
             }
 

@@ -143,7 +143,6 @@ namespace ZendaRo.ViewModels.Components
         private void Loaded()
         {
             eventAggregator.GetEvent<UserVideoStatusChangedZoomEvent>().Subscribe(OnUserVideoStatusChanged, ThreadOption.UIThread);
-            eventAggregator.GetEvent<UserVideoStatusChangedZoomEvent>().Subscribe(OnUserVideoStatusChanged, ThreadOption.UIThread);
             eventAggregator.GetEvent<UsersAudioStatusChangedZoomEvent>().Subscribe(OnUsersAudioStatusChanged, ThreadOption.UIThread);
             eventAggregator.GetEvent<AudioSharedZoomEvent>().Subscribe(OnAudioShareChanged, ThreadOption.UIThread);
             var window = Application.Current.MainWindow;

@@ -311,7 +311,7 @@ namespace ZendaRo.ViewModels.Pages
                             var getMeetingIdRes = zoomService.GetMeetingNumber(out ulong meetingNumber);
                             if (getMeetingIdRes.IsError)
                             {
-                                logger.Error("GetMeetingNumber res {getMeetingIdRes}");
+                                logger.Error("GetMeetingNumber res {getMeetingIdRes}", getMeetingIdRes);
                             }
                             else
                             {
@@ -321,7 +321,7 @@ namespace ZendaRo.ViewModels.Pages
                                 var apiRes = await galsanorApiService.TerminateLiveTraining(meetingNumber.ToString());
                                 if (apiRes.IsError)
                                 {
-                                    logger.Error("TerminateLiveTraining res {apiRes}");
+                                    logger.Error("TerminateLiveTraining res {apiRes}", apiRes);
                                 }
                             }
 
@@ -884,8 +884,8 @@ namespace ZendaRo.ViewModels.Pages
                 }
 
                 // Visibility is recomputed for each user who lost a connection, so a remaining
-                // connection of that user can become visible.
-                foreach (var galsanorUserId in obsolete.Select(pd => pd.Value.User.GalsanorUserId).Distinct())
+                // connection of that user can become visible; unmatched connections (id 0) stay hidden.
+                foreach (var galsanorUserId in obsolete.Select(pd => pd.Value.User.GalsanorUserId).Where(id => id != 0).Distinct())
                 {
                     UpdateVisibleTiles(galsanorUserId);
                 }

@@ -64,12 +64,14 @@ namespace ZendaRo.ViewModels.Pages
     public DelegateCommand LoadedCommand { get; private set; }
 
     /// <summary>
-    /// All four status views go into one region once; ShowView then switches between them by
-    /// activation.
+    /// All four status views go into one region once (a reloaded page finds them there); ShowView
+    /// then switches between them by activation.
     /// </summary>
     private void RegisterViews()
     {
       var updaterRegion = regionManager.Regions[UpdaterStatusRegionName];
+      if (updaterRegion.Views.Contains(checkingUpdateView))
+        return;
 
       updaterRegion.Add(checkingUpdateView, "CheckingUpdate");
       updaterRegion.Add(updateAvailableView, "UpdateAvailable");
@@ -145,12 +147,13 @@ namespace ZendaRo.ViewModels.Pages
     }
 
     /// <summary>
-    /// Every active view is deactivated first so that only one status view shows at a time.
+    /// Every active view is deactivated first so that only one status view shows at a time; the
+    /// active views are copied first, as deactivating changes them.
     /// </summary>
     private void ShowView(object view)
     {
       var updaterRegion = regionManager.Regions[UpdaterStatusRegionName];
-      foreach (var viewItem in updaterRegion.ActiveViews)
+      foreach (var viewItem in updaterRegion.ActiveViews.ToList())
       {
         updaterRegion.Deactivate(viewItem);
       }

@@ -51,8 +51,7 @@ namespace ZendaRo.Views.Layouts
         };
 
         /// <summary>
-        /// This default collection is created once and shared by every GridLayoutView instance that
-        /// does not set its own.
+        /// Each GridLayoutView sets its own collection in its constructor; the default is not used.
         /// </summary>
         public static readonly DependencyPropertyKey ItemsProperty = DependencyProperty.RegisterReadOnly(
             "Items",
@@ -112,6 +111,7 @@ namespace ZendaRo.Views.Layouts
         {
             InitializeComponent();
 
+            Items = new ObservableCollection<object>();
             collectionView = CollectionViewSource.GetDefaultView(Items);
             collectionView.Filter = new Predicate<object>(ItemsFilter);
             collectionView.CollectionChanged += new NotifyCollectionChangedEventHandler(Items_CollectionChanged);
@@ -265,8 +265,8 @@ namespace ZendaRo.Views.Layouts
         }
 
         /// <summary>
-        /// A tile's cell comes from its index in the sorted, filtered view. Tiles whose index falls
-        /// outside UniformLayout keep their previous cell.
+        /// A tile's cell comes from its index on the current page of the sorted, filtered view. Tiles
+        /// whose index falls outside UniformLayout keep their previous cell.
         /// </summary>
         private void PositionElementsInGrid()
         {
@@ -274,7 +274,7 @@ namespace ZendaRo.Views.Layouts
             var list = collectionView as ListCollectionView;
             foreach (FrameworkElement fe in children)
             {
-                int index = list.IndexOf(fe.DataContext);
+                int index = list.IndexOf(fe.DataContext) - (Page - 1) * MaxItemsPerPage;
                 if (index >= 0 && index < UniformLayout.Length)
                 {
                     GridLayoutCell cfg = UniformLayout[index];

@@ -17,7 +17,7 @@ namespace ZendaRo.Views.Layouts
            "Item",
            typeof(object),
            typeof(SingleLayoutView),
-           new PropertyMetadata((object)null));
+           new PropertyMetadata((object)null, (d, e) => ((SingleLayoutView)d).Item_Changed(e.OldValue, e.NewValue)));
 
         public SingleLayoutView()
         {
@@ -32,14 +32,8 @@ namespace ZendaRo.Views.Layouts
             }
             set
             {
-                // The view is rebuilt only for a different reference. Bindings and styles that set
-                // ItemProperty directly skip this setter, so no tile is built for them.
-                var oldValue = GetValue(ItemProperty);
-                // Only call the Item_Changed method if the new item is different than the original
-                if (value != oldValue)
-                {
-                    Item_Changed(oldValue, value);
-                }
+                // The view is rebuilt by the property's change callback, only for a different
+                // reference, also when a binding or style sets ItemProperty.
                 SetValue(ItemProperty, value);
             }
         }

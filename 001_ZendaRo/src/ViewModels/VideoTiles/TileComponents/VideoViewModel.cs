@@ -51,7 +51,7 @@ namespace ZendaRo.ViewModels.VideoTiles.TileComponents
 
     /// <summary>
     /// Resizes are throttled to at most one per 125 ms, so dragging a window does not resize the
-    /// native container on every event; nothing happens before the container exists.
+    /// native container on every event; before the container exists, a real size creates it.
     /// </summary>
     private void SizeChangedHandler(ControlHost controlHost)
     {
@@ -66,12 +66,16 @@ namespace ZendaRo.ViewModels.VideoTiles.TileComponents
             videoContainer?.SetPosition(0, 0, height, width);
           });
       }
+      else
+      {
+        Initialize(controlHost);
+      }
     }
 
     private bool Initialize(ControlHost controlHost)
     {
-      // A zero-sized host is skipped and the container is not created; a second Loaded while a
-      // container exists does nothing either.
+      // A zero-sized host is skipped and the container is created on a later size change; a
+      // second Loaded while a container exists does nothing.
       if ((controlHost.ActualWidth > 0) && (controlHost.ActualHeight > 0) && (videoContainer == null))
       {
         var (width, height) = GetScaledSize(controlHost);
