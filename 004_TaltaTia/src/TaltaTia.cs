@@ -94,7 +94,7 @@ namespace TaltaTia
                 }
 
                 
-                if ((int)MeetingStatus.MEETING_STATUS_INMEETING == (int)status)
+                if (MeetingStatus.MEETING_STATUS_INMEETING == status)
                 {
                     GetMeetingUIHwnd();
                 }
@@ -126,9 +126,8 @@ namespace TaltaTia
             try
             {
                 var hwnd = WindowAPIs.FindWindow("ZPContentViewWndClass", null);
-                // Flag 3 combines SWP_NOSIZE and SWP_NOMOVE, so only the z-order changes to
-                // topmost.
-                WindowAPIs.SetWindowPos(hwnd, WindowAPIs.HWND_TOPMOST, 0, 0, 0, 0, 3u);
+                // SWP_NOSIZE and SWP_NOMOVE: only the z-order changes to topmost.
+                WindowAPIs.SetWindowPos(hwnd, WindowAPIs.HWND_TOPMOST, 0, 0, 0, 0, WindowAPIs.SWP_NOSIZE | WindowAPIs.SWP_NOMOVE);
             }
             catch (Exception e)
             {
@@ -143,7 +142,7 @@ namespace TaltaTia
 
             // The Initialize result is ignored; a failed initialization only shows up later, as
             // failing calls.
-            var ret = CZoomSDKeDotNetWrap.Instance.Initialize(initParam);
+            CZoomSDKeDotNetWrap.Instance.Initialize(initParam);
         }
 
         public void a()

@@ -153,11 +153,6 @@ namespace ZOOM_SDK_DOTNET_WRAP
     public enum LOGINFAILREASON { }
     public interface IAccountInfo { }
 
-    public struct HWNDDotNet
-    {
-        public uint value;
-    }
-
     public delegate void onAuthenticationReturn(AuthResult ret);
     public delegate void onMeetingStatusChanged(MeetingStatus status, int iResult);
     public delegate void onInviteBtnClicked();

@@ -87,14 +87,14 @@ namespace TaltaTia
 			joinParam4WithoutLogin.meetingNumber = ulong.Parse(this.JoinMeeting_ID);
 			joinParam.withoutloginJoin = joinParam4WithoutLogin;
 
-			SDKError result = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetAudioSettings().EnableAutoJoinAudio(true);
-			result = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetGeneralSettings().EnableAutoFullScreenVideoWhenJoinMeeting(true);
+			CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetAudioSettings().EnableAutoJoinAudio(true);
+			CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetGeneralSettings().EnableAutoFullScreenVideoWhenJoinMeeting(true);
 
 			// The status handler is registered before Join so early status changes reach it; removed
 			// first, so repeated launches keep one handler.
 			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Remove_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
 			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Add_CB_onMeetingStatusChanged(new onMeetingStatusChanged(this.JoinMeeting_StatusChanged));
-			result = CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Join(joinParam);
+			SDKError result = CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Join(joinParam);
 			// A rejected join quits the application, as a failed authentication does.
 			if (result != SDKError.SDKERR_SUCCESS)
 				System.Windows.Forms.Application.Exit();
@@ -117,8 +117,6 @@ namespace TaltaTia
 		public void a()
 		{
 			List<string> listDevice = new List<string>();
-			HWNDDotNet hwnd = default(HWNDDotNet);
-			hwnd.value = 1U;
 
 			ICameraInfoDotNetWrap[] cameraList = CZoomSDKeDotNetWrap.Instance.GetSettingServiceWrap().GetVideoSettings().GetCameraList();
 			if (cameraList != null && cameraList.Length > 0)
@@ -134,7 +132,7 @@ namespace TaltaTia
 
 		public void b()
 		{
-			Console.WriteLine($@"hhhh");
+			Console.WriteLine("hhhh");
 		}
 
 		public bool JoinMeetingWSecondSource(string sdkKey, string sdkSecret, string url)
@@ -173,8 +171,8 @@ namespace TaltaTia
 		public void CloseMeeting()
 		{
 			// END_MEETING is tried first, then LEAVE_MEETING; neither result is checked.
-			var LeaveMeetResult = CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Leave(LeaveMeetingCmd.END_MEETING);
-			LeaveMeetResult = CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Leave(LeaveMeetingCmd.LEAVE_MEETING);
+			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Leave(LeaveMeetingCmd.END_MEETING);
+			CZoomSDKeDotNetWrap.Instance.GetMeetingServiceWrap().Leave(LeaveMeetingCmd.LEAVE_MEETING);
 		}
 
 		public SDK()
@@ -182,7 +180,7 @@ namespace TaltaTia
 			// Initialization runs here so the SDK services exist before JoinMeeting.
 			InitParam initParam = default(InitParam);
 			initParam.web_domain = "https://zoom.us";
-			var zoomResult = CZoomSDKeDotNetWrap.Instance.Initialize(initParam);
+			CZoomSDKeDotNetWrap.Instance.Initialize(initParam);
 		}
 	}
 }
