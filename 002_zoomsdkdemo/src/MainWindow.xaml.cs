@@ -91,8 +91,6 @@ namespace zoom_sdk_demo
                     await Task.Delay(1300);
                     newWebView.ExecuteScriptAsync(inject);
                 }
-                newWebView = null;
-                inject = null;
             }
             if (type == "openLink")
             {
