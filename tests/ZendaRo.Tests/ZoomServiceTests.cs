@@ -94,7 +94,7 @@ namespace ZendaRo.Tests
 
             Assert.Equal(error, result.Error);
             Assert.Equal(host, spotlighted);
-            Assert.Null(zoom.GetSPotlightUserId());
+            Assert.Null(zoom.GetSpotlightUserId());
             Assert.Equal(host, log.ToString().Contains($"[zoom-sdk] UnSpotlightVideo {me}"));
             Assert.Equal(host ? new[] { $"{me} True", $"{me} False" } : new string[0], spotlights.Select(s => $"{s.ZoomUserId} {s.IsSpotlighted}"));
         }

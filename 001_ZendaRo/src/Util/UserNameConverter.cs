@@ -46,11 +46,11 @@ namespace ZendaRo.Util
             var pictureUriBase = $"https://apicdn.media.example/images/users/{user.GalsanorUserId}/profile/";
             if (user.PictureUri != null &&
                 user.PictureUri.StartsWith(pictureUriBase) &&
-                Guid.TryParse(user.PictureUri.Remove(0, pictureUriBase.Length), out var pictureUri))
+                Guid.TryParse(user.PictureUri.Remove(0, pictureUriBase.Length), out var pictureGuid))
             {
                 // The "n" format has no dashes, 32 characters, which Guid.TryParse accepts when
                 // decoding.
-                pictureId = pictureUri.ToString("n");
+                pictureId = pictureGuid.ToString("n");
             }
 
             var galsanorId = user.GalsanorUserId.ToString();
@@ -60,9 +60,9 @@ namespace ZendaRo.Util
 
             // Two separators are subtracted. Example: id "123" and a 32-character "n" GUID leave
             // 64-2-3-32 = 27 characters for the nickname.
-            var maxNamelength = MaxZoomUserNameLength - 2 - galsanorId.Length - pictureId.Length;
-            if (nickname.Length > maxNamelength)
-                nickname = nickname.Substring(0, maxNamelength);
+            var maxNameLength = MaxZoomUserNameLength - 2 - galsanorId.Length - pictureId.Length;
+            if (nickname.Length > maxNameLength)
+                nickname = nickname.Substring(0, maxNameLength);
 
             return string.Join(CustomZoomNickNameSplitChar, new string[] { galsanorId, nickname, pictureId });
         }

@@ -26,7 +26,7 @@ namespace ZendaRo.Services.Users
         /// Allows one holder at a time; every WaitAsync is paired with a Release in a finally
         /// block.
         /// </summary>
-        private readonly SemaphoreSlim meetingDataLock = new SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim loginLock = new SemaphoreSlim(1, 1);
 
         public UsersService(IAuthenticationService authenticationService, IGalsanorApiService galsanorApiService)
         {
@@ -47,7 +47,7 @@ namespace ZendaRo.Services.Users
         /// </summary>
         public async Task<User> LoginUser()
         {
-            await meetingDataLock.WaitAsync();
+            await loginLock.WaitAsync();
 
             try
             {
@@ -77,7 +77,7 @@ namespace ZendaRo.Services.Users
             }
             finally
             {
-                meetingDataLock.Release();
+                loginLock.Release();
             }
 
             logger.Info("User logged in: {CurrentUser}", CurrentUser);
@@ -91,7 +91,7 @@ namespace ZendaRo.Services.Users
         /// </summary>
         public async Task LogoutUser()
         {
-            await meetingDataLock.WaitAsync();
+            await loginLock.WaitAsync();
 
             try
             {
@@ -104,7 +104,7 @@ namespace ZendaRo.Services.Users
             }
             finally
             {
-                meetingDataLock.Release();
+                loginLock.Release();
             }
         }
     }

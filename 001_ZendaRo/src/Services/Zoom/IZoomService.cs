@@ -52,7 +52,7 @@ namespace ZendaRo.Services.Zoom
         uint? GetPinnedUserId();
         ZoomResult SpotlightUser(uint userId);
         ZoomResult UnspotlightUser();
-        uint? GetSPotlightUserId();
+        uint? GetSpotlightUserId();
 
         bool IsAudioShared { get; }
         ZoomResult StartShareAudio();

@@ -170,7 +170,7 @@ namespace ZendaRo.Services.Zoom {
                 return ZoomResult.ServiceFailedResult;
             }
             return new ZoomResult(chatController.SendChatMsgTo(JsonConvert.SerializeObject(new ZoomChatMessage {
-                    MessasgeType = state == LiveTrainingState.Running? MsgTypes.TrainingStart : MsgTypes.TrainingStop,
+                    MessageType = state == LiveTrainingState.Running? MsgTypes.TrainingStart : MsgTypes.TrainingStop,
                     GalsanorUserId = user.GalsanorUserId
                 }),
                 0, // to everyone
@@ -183,7 +183,7 @@ namespace ZendaRo.Services.Zoom {
                 return ZoomResult.ServiceFailedResult;
             }
             return new ZoomResult(chatController.SendChatMsgTo(JsonConvert.SerializeObject(new ZoomChatMessage {
-                    MessasgeType = MsgTypes.ForcePin,
+                    MessageType = MsgTypes.ForcePin,
                     GalsanorUserId = user.GalsanorUserId,
                     Data = Newtonsoft.Json.Linq.JObject.FromObject(new ZoomChatForcePin {
                         PinnedZoomUserId = pinnedZoomUserId
@@ -319,8 +319,8 @@ namespace ZendaRo.Services.Zoom {
             return res;
         }
 
-        public ZoomResult InitializeVideoContainer(IntPtr hParentWnd, global::ZendaRo.Util.Rect pos, out ICustomizedVideoContainerDotNetWrap videoCointainerInternal) {
-            videoCointainerInternal = null;
+        public ZoomResult InitializeVideoContainer(IntPtr hParentWnd, Rect pos, out ICustomizedVideoContainerDotNetWrap videoContainerInternal) {
+            videoContainerInternal = null;
             ZoomResult res;
             var internalContainer = customizedUI.CreateVideoContainer(hParentWnd, new RECT {
                 Left = pos.Left,
@@ -331,7 +331,7 @@ namespace ZendaRo.Services.Zoom {
             if (internalContainer != null) {
                 SDKError showRes = internalContainer.Show();
                 if (IsZoomSuccess(showRes)) {
-                    videoCointainerInternal = internalContainer;
+                    videoContainerInternal = internalContainer;
                     res = ZoomResult.SuccessResult;
                 } else {
                     customizedUI.DestroyVideoContainer(internalContainer);
@@ -344,8 +344,8 @@ namespace ZendaRo.Services.Zoom {
             return res;
         }
 
-        public ZoomResult DestroyVideoContainer(ICustomizedVideoContainerDotNetWrap videoCointainerInternal) {
-            ZoomResult res = new ZoomResult(customizedUI.DestroyVideoContainer(videoCointainerInternal));
+        public ZoomResult DestroyVideoContainer(ICustomizedVideoContainerDotNetWrap videoContainerInternal) {
+            ZoomResult res = new ZoomResult(customizedUI.DestroyVideoContainer(videoContainerInternal));
             logger.Log(res.IsError? LogLevel.Error : LogLevel.Debug, "Destroy video container: {res}", res);
             return res;
         }
@@ -378,8 +378,8 @@ namespace ZendaRo.Services.Zoom {
             return res;
         }
 
-        public ZoomResult DestroyAllVideoElements(ICustomizedVideoContainerDotNetWrap videoCointainerInternal) {
-            return new ZoomResult(videoCointainerInternal.DestroyAllVideoElement());
+        public ZoomResult DestroyAllVideoElements(ICustomizedVideoContainerDotNetWrap videoContainerInternal) {
+            return new ZoomResult(videoContainerInternal.DestroyAllVideoElement());
         }
 
         #endregion
@@ -663,7 +663,7 @@ namespace ZendaRo.Services.Zoom {
             ZoomResult res = ZoomResult.SuccessResult;
             if (pinnedUserId != userId && res.IsSuccess) {
                 pinnedUserId = userId;
-                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus(userId, UserPinedState.Pinned));
+                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus(userId, UserPinnedState.Pinned));
             }
             logger.Log(
                 res.IsError ? LogLevel.Error : LogLevel.Debug,
@@ -682,7 +682,7 @@ namespace ZendaRo.Services.Zoom {
                 if (res.IsSuccess) {
                     pinnedUserId = null;
                 }
-                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus((uint)previousUserId, disconnected? UserPinedState.PinnedDisconnecting : UserPinedState.Unpinned));
+                eventAggregator.GetEvent<UserPinnedVideoZoomEvent>().Publish(new UserPinnedStatus((uint)previousUserId, disconnected? UserPinnedState.PinnedDisconnecting : UserPinnedState.Unpinned));
                 logger.Log(
                     res.IsError ? LogLevel.Error : LogLevel.Debug,
                     "Unpin user {userId}: {res}",
@@ -742,7 +742,7 @@ namespace ZendaRo.Services.Zoom {
             return res;
         }
 
-        public uint? GetSPotlightUserId() {
+        public uint? GetSpotlightUserId() {
             return spotlightedUserId;
         }
 
@@ -865,18 +865,18 @@ namespace ZendaRo.Services.Zoom {
             try {
                 ZoomChatMessage message = JsonConvert.DeserializeObject<ZoomChatMessage>(content);
                 if (message != null) {
-                    switch(message.MessasgeType) {
+                    switch(message.MessageType) {
                     case MsgTypes.UserIdentity:
                         break;
                     case MsgTypes.ForcePin:
-                        ZoomChatForcePin forcePin = ((Newtonsoft.Json.Linq.JToken)message.Data).ToObject<ZoomChatForcePin>();
-                        var pinStatus = new UserPinnedStatus(forcePin.PinnedZoomUserId, UserPinedState.Pinned);
+                        ZoomChatForcePin forcePin = message.Data.ToObject<ZoomChatForcePin>();
+                        var pinStatus = new UserPinnedStatus(forcePin.PinnedZoomUserId, UserPinnedState.Pinned);
                         logger.Trace("Force pin from {senderUserId}, {galsanorUserId}: {pinnedUserId}", senderUserId, message.GalsanorUserId, forcePin.PinnedZoomUserId);
                         // force pin of orignal speaker
                         eventAggregator.GetEvent<ForcePinZoomEvent>().Publish(pinStatus);
                         break;
                     case MsgTypes.TrainingStats:
-                        var stats = ((Newtonsoft.Json.Linq.JToken)message.Data).ToObject<ZoomChatTrainingStats>();
+                        var stats = message.Data.ToObject<ZoomChatTrainingStats>();
                         var statsData = new UserStatsEventData {
                             ZoomUserId = senderUserId,
                             GalsanorUserId = message.GalsanorUserId,
@@ -1026,7 +1026,7 @@ namespace ZendaRo.Services.Zoom {
                 Height = Coordinates.Bottom
             };
 
-            public ZoomResult SetPosition(ZendaRo.Util.Rect rect) {
+            public ZoomResult SetPosition(Rect rect) {
                 return SetPosition(rect.Top, rect.Left, rect.Bottom, rect.Right);
             }
 
@@ -1186,7 +1186,7 @@ namespace ZendaRo.Services.Zoom {
                 Height = Coordinates.Bottom
             };
 
-            public ZoomResult SetPosition(ZendaRo.Util.Rect rect) {
+            public ZoomResult SetPosition(Rect rect) {
                 return SetPosition(rect.Top, rect.Left, rect.Bottom, rect.Right);
             }
             public ZoomResult SetPosition(int top, int left, int bottom, int right) {

@@ -84,7 +84,7 @@ namespace ZendaRo.ViewModels.Pages
         private SingleLayoutTile singleLayoutMode = SingleLayoutTile.Pinned;
         private bool exitAndTerminate = false;
 
-        private bool isExitInProgess;
+        private bool isExitInProgress;
         private bool isConnecting;
 
         public InTrainingViewModel(
@@ -204,8 +204,8 @@ namespace ZendaRo.ViewModels.Pages
 
         public bool IsExitInProgress
         {
-            get => isExitInProgess;
-            set => SetProperty(ref isExitInProgess, value);
+            get => isExitInProgress;
+            set => SetProperty(ref isExitInProgress, value);
         }
 
         public bool IsConnecting
@@ -664,7 +664,7 @@ namespace ZendaRo.ViewModels.Pages
             // When the pinned connection is disconnecting, the pin is handed to another connection
             // of the same user, preferring one with video on, and this handler stops; the
             // resulting pin event updates the tiles.
-            if (userPinned.State == UserPinedState.PinnedDisconnecting && 
+            if (userPinned.State == UserPinnedState.PinnedDisconnecting && 
                 pinnedTile.ParticipantData?.ZoomUserId == userPinned.ZoomUserId)
             {
                 var participantsByGalsanor = participantsData.Values.Where(
@@ -685,7 +685,7 @@ namespace ZendaRo.ViewModels.Pages
                 // Pinning is exclusive: every participant except the one named in the event is
                 // unpinned.
                 participantData.Value.MeetingState.IsPinned = 
-                    participantData.Key == userPinned.ZoomUserId && userPinned.State == UserPinedState.Pinned;
+                    participantData.Key == userPinned.ZoomUserId && userPinned.State == UserPinnedState.Pinned;
 
                 if (participantData.Key == userPinned.ZoomUserId)
                 {
@@ -695,7 +695,7 @@ namespace ZendaRo.ViewModels.Pages
 
             // An unpinned or disconnecting state empties the pinned tile, and the single view
             // falls back to the active-speaker tile below.
-            pinnedTile.ParticipantData = userPinned.State == UserPinedState.Pinned ? pinnedParticipant : null;
+            pinnedTile.ParticipantData = userPinned.State == UserPinnedState.Pinned ? pinnedParticipant : null;
 
             if (pinnedParticipant?.MeetingState.IsPinned == true)
             {
@@ -839,9 +839,9 @@ namespace ZendaRo.ViewModels.Pages
 
         private void OnUsersAudioStatusChanged(IEnumerable<UserAudioStatus> usersStatus)
         {
-            foreach (var pd in zoomService.GetMeetingParticipantsInfo())
+            foreach (var participant in zoomService.GetMeetingParticipantsInfo())
             {
-                ParticipantDataCreateOrUpdate(pd);
+                ParticipantDataCreateOrUpdate(participant);
             }
         }
 

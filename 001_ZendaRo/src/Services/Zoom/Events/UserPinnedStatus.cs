@@ -5,12 +5,12 @@ namespace ZendaRo.Services.Zoom.Events
     /// </summary>
     public class UserPinnedStatus : UserZoomEvent
     {
-        public UserPinnedStatus(uint userId, UserPinedState state)
+        public UserPinnedStatus(uint userId, UserPinnedState state)
         {
             ZoomUserId = userId;
             State = state;
         }
 
-        public UserPinedState State { get; }
+        public UserPinnedState State { get; }
     }
 }

@@ -9,7 +9,7 @@ namespace ZendaRo.Services.Zoom.Messages
     public class ZoomChatMessage
     {
         [JsonProperty("type")]
-        public MsgTypes MessasgeType { get; set; }
+        public MsgTypes MessageType { get; set; }
 
         /// <summary>
         /// Id in the app's own user system, distinct from the meeting's numeric Zoom user id.
