@@ -158,7 +158,7 @@ namespace ZendaRo.Tests
                 Tile(Participant(1, 7, "Zoe")),
             };
 
-            tiles.Sort(new TileSorter(hostGalsanorUserId: 7, userAppGalsanorUserId: 42));
+            tiles.Sort(new TileSorter(hostGalsanorUserId: 7, appUserGalsanorUserId: 42));
 
             Assert.Equal("1,2,3,4,5", Seq(tiles.Cast<UserTileViewModel>().Select(t => t.ParticipantData.ZoomUserId)));
         }

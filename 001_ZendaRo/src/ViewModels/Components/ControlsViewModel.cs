@@ -209,8 +209,8 @@ namespace ZendaRo.ViewModels.Components
         /// </summary>
         private void UpdateCameraControls()
         {
-            var camState = zoomService.GetMyself();
-            isCamOnInternalState = this.IsCamOn = camState?.IsVideoOn ?? true;
+            var myState = zoomService.GetMyself();
+            isCamOnInternalState = this.IsCamOn = myState?.IsVideoOn ?? true;
             var selectedCamera = zoomService.GetSystemCameras()?.FirstOrDefault(c => c.IsSelected);
             this.CameraName = selectedCamera?.Name ?? "No Cameras";
             this.MuteCamEnabled = selectedCamera != null;
@@ -221,11 +221,11 @@ namespace ZendaRo.ViewModels.Components
         /// </summary>
         private void UpdateAudioControls()
         {
-            var camState = zoomService.GetMyself();
-            isMicMutedInternalState = this.IsMicMuted = camState?.IsMicMuted ?? false;
-            var m = zoomService.GetSystemMicrophones()?.FirstOrDefault(c => c.IsSelected);
-            this.MicName = m?.Name ?? "No Mcrophones";
-            this.MuteMicEnabled = m != null && zoomService.CanChangeOwnMicrophoneMutedState;
+            var myState = zoomService.GetMyself();
+            isMicMutedInternalState = this.IsMicMuted = myState?.IsMicMuted ?? false;
+            var selectedMicrophone = zoomService.GetSystemMicrophones()?.FirstOrDefault(c => c.IsSelected);
+            this.MicName = selectedMicrophone?.Name ?? "No Mcrophones";
+            this.MuteMicEnabled = selectedMicrophone != null && zoomService.CanChangeOwnMicrophoneMutedState;
         }
 
         /// <summary>

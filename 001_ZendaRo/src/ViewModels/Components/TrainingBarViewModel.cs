@@ -39,7 +39,7 @@ namespace ZendaRo.ViewModels.Components
 
             // CanExecute is re-evaluated when the host flag or the in-flight flag changes; other
             // changes to AppUserMeetingData need a manual refresh.
-            SwitchTrainingStateCommand = new DelegateCommand<bool?>(OnSwitchTrainingState, CanSwitchingTrainingState).
+            SwitchTrainingStateCommand = new DelegateCommand<bool?>(OnSwitchTrainingState, CanSwitchTrainingState).
                 ObservesProperty(() => AppUserMeetingData.IsHost).
                 ObservesProperty(() => IsSwitchingTrainingState);
         }
@@ -86,7 +86,7 @@ namespace ZendaRo.ViewModels.Components
         /// <summary>
         /// Deletage command which checks if button could operate
         /// </summary>
-        public bool CanSwitchingTrainingState(bool? parameter) => AppUserMeetingData.IsHost && !IsSwitchingTrainingState;
+        public bool CanSwitchTrainingState(bool? parameter) => AppUserMeetingData.IsHost && !IsSwitchingTrainingState;
 
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace ZendaRo.ViewModels.Components
                     var dialogResult = await dialogService.ShowDialog(new TextDialog("Live Training", message, "CANCEL", "OK", (PackIconKind)2874));
                     // Only an explicit false cancels; any other dialog result, including null,
                     // proceeds with the switch.
-                    if (dialogResult is bool && (bool)dialogResult == false)
+                    if (dialogResult is false)
                     {
                         // Reverts a two-way bound toggle that the user already flipped in the UI.
                         IsTrainingStarted = isTrainingStartedInternalState;

@@ -226,12 +226,12 @@ namespace ZendaRo.Views.Layouts
         /// </summary>
         private void RemoveChildren(IEnumerable removeList)
         {
-            var cols = ItemsContainer.Children;
+            var children = ItemsContainer.Children;
             foreach (object removedItem in removeList)
             {
-                var elem = cols.Cast<FrameworkElement>().FirstOrDefault(v => v.DataContext == removedItem);
+                var elem = children.Cast<FrameworkElement>().FirstOrDefault(v => v.DataContext == removedItem);
                 if (elem != null)
-                    cols.Remove(elem);
+                    children.Remove(elem);
             }
         }
 
@@ -271,10 +271,9 @@ namespace ZendaRo.Views.Layouts
         private void PositionElementsInGrid()
         {
             var children = ItemsContainer.Children;
-            var list = collectionView as ListCollectionView;
             foreach (FrameworkElement fe in children)
             {
-                int index = list.IndexOf(fe.DataContext) - (Page - 1) * MaxItemsPerPage;
+                int index = listCollectionView.IndexOf(fe.DataContext) - (Page - 1) * MaxItemsPerPage;
                 if (index >= 0 && index < UniformLayout.Length)
                 {
                     GridLayoutCell cfg = UniformLayout[index];
@@ -370,7 +369,7 @@ namespace ZendaRo.Views.Layouts
 
             // For example, 26 items at 25 per page give LastPage 2. A MaxItemsPerPage of zero
             // makes the division infinite and the cast undefined.
-            int newLastPage = (int)Math.Ceiling((double)listCollectionView.Count / (double)MaxItemsPerPage);
+            int newLastPage = (int)Math.Ceiling((double)listCollectionView.Count / MaxItemsPerPage);
             if (newLastPage != LastPage)
             {
                 LastPage = newLastPage;

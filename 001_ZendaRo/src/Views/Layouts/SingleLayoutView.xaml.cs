@@ -17,7 +17,7 @@ namespace ZendaRo.Views.Layouts
            "Item",
            typeof(object),
            typeof(SingleLayoutView),
-           new PropertyMetadata((object)null, (d, e) => ((SingleLayoutView)d).Item_Changed(e.OldValue, e.NewValue)));
+           new PropertyMetadata(null, (d, e) => ((SingleLayoutView)d).Item_Changed(e.OldValue, e.NewValue)));
 
         public SingleLayoutView()
         {

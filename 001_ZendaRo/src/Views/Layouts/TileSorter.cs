@@ -10,42 +10,42 @@ namespace ZendaRo.Views.Layouts
     /// </summary>
     public class TileSorter : IComparer
     {
-        private readonly int userAppGalsanorUserId;
+        private readonly int appUserGalsanorUserId;
 
         private readonly int hostGalsanorUserId;
 
-        public TileSorter(int hostGalsanorUserId, int userAppGalsanorUserId)
+        public TileSorter(int hostGalsanorUserId, int appUserGalsanorUserId)
         {
             this.hostGalsanorUserId = hostGalsanorUserId;
-            this.userAppGalsanorUserId = userAppGalsanorUserId;
+            this.appUserGalsanorUserId = appUserGalsanorUserId;
         }
 
         public int Compare(object o1, object o2)
         {
-            var ut1 = (o1 as UserTileViewModel).ParticipantData;
-            var ut2 = (o2 as UserTileViewModel).ParticipantData;
+            var participant1 = (o1 as UserTileViewModel).ParticipantData;
+            var participant2 = (o2 as UserTileViewModel).ParticipantData;
 
-            var galsanorUserId1 = ut1.User.GalsanorUserId;
-            var galsanorUserId2 = ut2.User.GalsanorUserId;
+            var galsanorUserId1 = participant1.User.GalsanorUserId;
+            var galsanorUserId2 = participant2.User.GalsanorUserId;
 
             var isHost1 = hostGalsanorUserId != 0 && galsanorUserId1 == hostGalsanorUserId;
             var isHost2 = hostGalsanorUserId != 0 && galsanorUserId2 == hostGalsanorUserId;
 
-            var isUserApp1 = userAppGalsanorUserId != 0 && galsanorUserId1 == userAppGalsanorUserId;
-            var isUserApp2 = userAppGalsanorUserId != 0 && galsanorUserId2 == userAppGalsanorUserId;
+            var isAppUser1 = appUserGalsanorUserId != 0 && galsanorUserId1 == appUserGalsanorUserId;
+            var isAppUser2 = appUserGalsanorUserId != 0 && galsanorUserId2 == appUserGalsanorUserId;
 
             // The second value is compared to the first so that true sorts before false.
             var byIsHost = isHost2.CompareTo(isHost1);
             if (byIsHost == 0)
             {
-                var byIsUserApp = isUserApp2.CompareTo(isUserApp1);
-                if (byIsUserApp == 0)
+                var byIsAppUser = isAppUser2.CompareTo(isAppUser1);
+                if (byIsAppUser == 0)
                 {
                     // This comparison follows the current culture and is case sensitive.
-                    var byGalsanorUserNickname = ut1.User.Nickname.CompareTo(ut2.User.Nickname);
+                    var byGalsanorUserNickname = participant1.User.Nickname.CompareTo(participant2.User.Nickname);
                     if(byGalsanorUserNickname == 0)
                     {
-                        var byZoomUserId = ut1.ZoomUserId.CompareTo(ut2.ZoomUserId);
+                        var byZoomUserId = participant1.ZoomUserId.CompareTo(participant2.ZoomUserId);
                         if(byZoomUserId == 0)
                             return 0;
 
@@ -53,7 +53,7 @@ namespace ZendaRo.Views.Layouts
                     }
                     return byGalsanorUserNickname;
                 }
-                return byIsUserApp;
+                return byIsAppUser;
             }
             return byIsHost;
         }

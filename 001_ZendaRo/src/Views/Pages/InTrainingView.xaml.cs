@@ -19,11 +19,11 @@ namespace ZendaRo.Views.Pages
 
             // The brand-specific logo is tried first, then the Galsanor logo; if neither resource
             // exists, LogoBox keeps its XAML content.
-            var logoStyle = TryFindResource("brand_logo_" + AppUtil.BrandName()) as UIElement
+            var logo = TryFindResource("brand_logo_" + AppUtil.BrandName()) as UIElement
                 ?? TryFindResource("brand_logo_Galsanor") as UIElement;
-            if (logoStyle != null)
+            if (logo != null)
             {
-                LogoBox.Child = logoStyle;
+                LogoBox.Child = logo;
             }
         }
 
